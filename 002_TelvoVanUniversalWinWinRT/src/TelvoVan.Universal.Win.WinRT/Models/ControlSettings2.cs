@@ -1,0 +1,6 @@
+namespace TelvoVan.Universal.Win.WinRT.Models
+{
+    internal sealed partial class ControlSettings2
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Runtime.InteropServices;
+
+namespace TelvoVan.Universal.Win.WinRT.Models
+{
+    internal sealed partial class NoAdEventArgs2
+    {
+        public NoAdEventArgs2([In] string message)
+        {
+            this.Message = message;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Snippets
+{
+    public enum FetchStatus
+    {
+        Initializing,
+        Fetching,
+        Fetched,
+        NoAd,
+        Served,
+        Dismissed
+    }
+
+}

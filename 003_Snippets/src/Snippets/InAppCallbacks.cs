@@ -1,0 +1,5 @@
+namespace Snippets
+{
+    public delegate void     InAppErrorMessageCallback(string msg);
+    public delegate void     InAppPurchasesRefreshedCallback();
+}

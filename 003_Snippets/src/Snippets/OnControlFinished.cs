@@ -1,0 +1,4 @@
+namespace Snippets
+{
+    public delegate void     OnControlFinished(object sender, ControlEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace TordeNo
+{
+    class SpriteInfo
+    {
+        public int px, py, width, height, rpx, rpy;
+    }
+}
