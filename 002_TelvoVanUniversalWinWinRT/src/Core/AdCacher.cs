@@ -3,7 +3,7 @@ using System;
 
 namespace TelvoVan.Universal.Win.WinRT.Core
 {
-    public sealed class AdCache
+    internal sealed class AdCache
     {
         private static Models.CachedAd cachedAd;
         private static object thisLock = new object();

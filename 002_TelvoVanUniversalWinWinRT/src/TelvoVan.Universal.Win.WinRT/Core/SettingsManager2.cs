@@ -11,23 +11,24 @@ using Windows.Security.ExchangeActiveSyncProvisioning;
 
 namespace TelvoVan.Universal.Win.WinRT.Core
 {
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct _SYSTEM_INFO
+    {
+        public ushort wProcessorArchitecture;
+        public ushort wReserved;
+        public uint dwPageSize;
+        public IntPtr lpMinimumApplicationAddress;
+        public IntPtr lpMaximumApplicationAddress;
+        public IntPtr dwActiveProcessorMask;
+        public uint dwNumberOfProcessors;
+        public uint dwProcessorType;
+        public uint dwAllocationGranularity;
+        public ushort wProcessorLevel;
+        public ushort wProcessorRevision;
+    }
+
     internal sealed class SettingsManager2
     {
-        [StructLayout(LayoutKind.Sequential)]
-        private struct _SYSTEM_INFO
-        {
-            public ushort wProcessorArchitecture;
-            public ushort wReserved;
-            public uint dwPageSize;
-            public IntPtr lpMinimumApplicationAddress;
-            public IntPtr lpMaximumApplicationAddress;
-            public IntPtr dwActiveProcessorMask;
-            public uint dwNumberOfProcessors;
-            public uint dwProcessorType;
-            public uint dwAllocationGranularity;
-            public ushort wProcessorLevel;
-            public ushort wProcessorRevision;
-        }
         [DllImport("kernel32.dll")]
         static extern void GetNativeSystemInfo(ref _SYSTEM_INFO lpSystemInfo);
 

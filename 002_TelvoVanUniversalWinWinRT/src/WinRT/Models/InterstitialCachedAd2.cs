@@ -8,5 +8,8 @@ namespace TelvoVan.Universal.Win.WinRT.Models
         public string Title { get; set; }
         public string RequestUrl { get; set; }
         public BitmapImage BitmapImage { get; set; }
+        public InterstitialAdInfo2 AdInfo { get; set; }
+        public System.DateTimeOffset CachedOn { get; set; }
+        public BitmapImage Image { get; set; }
     }
 }

@@ -1,0 +1,7 @@
+namespace TelvoVan.Universal.Win.WinRT.Models
+{
+    internal sealed partial class AdClickEventArgs2
+    {
+        public AdInfo2 Ad { get; private set; }
+    }
+}

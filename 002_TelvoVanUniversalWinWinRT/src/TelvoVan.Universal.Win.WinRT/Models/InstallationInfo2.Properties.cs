@@ -1,0 +1,25 @@
+namespace TelvoVan.Universal.Win.WinRT.Models
+{
+    internal sealed partial class InstallationInfo2
+    {
+        public string AppId { get; set; }
+        public string AdUnitId { get; set; }
+        public string InstallationId { get; set; }
+        public string ControlVersion { get; set; }
+        public string DeviceId { get; set; }
+        public string DeviceName { get; set; }
+        public string DeviceManufacturer { get; set; }
+        public string DeviceFirmwareVersion { get; set; }
+        public string DeviceHardwareVersion { get; set; }
+        public string OSPlatform { get; set; }
+        public string OSVersion { get; set; }
+        public string DevPlatform { get; set; }
+        public ushort ProcessorArchicture { get; set; }
+        public string ViewMode { get; set; }
+        public string PreferredLanguage { get; set; }
+        public string UICulture { get; set; }
+        public string Culture { get; set; }
+        public string MobileOperator { get; set; }
+        public string ConnectionType { get; set; }
+    }
+}
