@@ -1,5 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
 using Xunit;
 
 // The game keeps its state in statics; tests run one at a time.
@@ -15,6 +20,33 @@ namespace Tests
             string dir = Path.Combine(Path.GetTempPath(), "tordeno-tests", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("WINRT_APPDATA", dir);
             return dir;
+        }
+
+        private static WebApplication servers;
+
+        /// <summary>Starts the server stand-in (once) and sends HTTP through it, as http_proxy does.</summary>
+        public static string UseServers()
+        {
+            if (servers == null)
+                servers = Servers.Program.Start(0);
+            string url = servers.Urls.First();
+            HttpClient.DefaultProxy = new WebProxy(url);
+            return url;
+        }
+
+        /// <summary>Sends HTTP to a port where nothing listens.</summary>
+        public static void UseDeadProxy()
+        {
+            HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9");
+        }
+
+        /// <summary>Runs start and waits for the event it should raise.</summary>
+        public static T Next<T>(Action<EventHandler<T>> subscribe, Action start)
+        {
+            var raised = new TaskCompletionSource<T>();
+            subscribe((sender, e) => raised.TrySetResult(e));
+            start();
+            return raised.Task.WaitAsync(TimeSpan.FromSeconds(20)).GetAwaiter().GetResult();
         }
     }
 }

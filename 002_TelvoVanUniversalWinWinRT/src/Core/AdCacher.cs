@@ -3,7 +3,7 @@ using System;
 
 namespace TelvoVan.Universal.Win.WinRT.Core
 {
-    internal sealed class AdCache
+    public sealed class AdCache
     {
         private static Models.CachedAd cachedAd;
         private static object thisLock = new object();

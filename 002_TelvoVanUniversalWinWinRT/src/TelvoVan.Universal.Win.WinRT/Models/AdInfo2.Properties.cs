@@ -3,7 +3,7 @@ namespace TelvoVan.Universal.Win.WinRT.Models
     /// <summary>
     /// An ad as the ad server's JSON reply carries it
     /// </summary>
-    internal sealed partial class AdInfo2
+    public sealed partial class AdInfo2
     {
         public string Status { get; set; }
         public int AdId { get; set; }

@@ -1,6 +1,6 @@
 namespace TelvoVan.Universal.Win.WinRT.Models
 {
-    internal sealed partial class AdInfo2
+    public sealed partial class AdInfo2
     {
     }
 }
