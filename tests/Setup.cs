@@ -40,6 +40,25 @@ namespace Tests
             HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9");
         }
 
+        /// <summary>Waits until the condition holds.</summary>
+        public static void WaitFor(Func<bool> condition, int seconds = 20)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < until, "timed out");
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+
+        /// <summary>What the program writes to the console from now on (Launcher, dialogs).</summary>
+        public static StringWriter CaptureConsole()
+        {
+            var output = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(output));
+            return output;
+        }
+
         /// <summary>Runs start and waits for the event it should raise.</summary>
         public static T Next<T>(Action<EventHandler<T>> subscribe, Action start)
         {

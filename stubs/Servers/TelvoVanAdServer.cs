@@ -37,6 +37,8 @@ namespace Servers
             new Ad { AdId = 1, size = "300x250", AdType = "Text", Line1 = "TordeNo", Line2 = "Break every brick", Line3 = "200 levels, free", Line4 = "Get it on the Store", MarketplaceAppId = "ExampleStudio.TordeNo_example", Hash = "5c1e", ShowLogo = true },
             new Ad { AdId = 2, size = "300x250", AdType = "Image", ImageURL = "http://" + Host + "/ServeWin/img/2.png", Url = "http://www.adnetwork.example/promo", Hash = "77b0", ShowLogo = false },
             new Ad { AdId = 3, size = "250x250", AdType = "Text", Line1 = "Promote your apps", Line2 = "adnetwork.example", Url = "http://www.adnetwork.example/", Hash = "0e9d", ShowLogo = true },
+            new Ad { AdId = 4, size = "292x60", AdType = "Text", Line1 = "Diamonds for everyone", MarketplaceAppId = "ExampleStudio.TordeNo_example", Hash = "31aa", ShowLogo = false },
+            new Ad { AdId = 5, size = "500x130", AdType = "Image", ImageURL = "http://" + Host + "/ServeWin/img/5.png", Url = "http://www.adnetwork.example/banner", Hash = "c402", ShowLogo = true },
         };
 
         /// <summary>What was logged: "LogAdImpression", "LogInstallation" or "LogAdClick" and the query.</summary>

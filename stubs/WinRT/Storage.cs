@@ -79,9 +79,12 @@ namespace Windows.Storage
             return container;
         }
 
+        private static readonly object fileLock = new object();
+
         internal static ApplicationDataContainer Load(string file)
         {
             var settings = new ApplicationDataContainer(null) { file = file };
+            lock (fileLock)
             if (File.Exists(file))
             {
                 var json = JsonNode.Parse(File.ReadAllText(file)).AsObject();
@@ -103,7 +106,11 @@ namespace Windows.Storage
                 containersJson[c.Key] = PropertySet.Encode(c.Value.Values);
             var json = new JsonObject { ["values"] = PropertySet.Encode(Values), ["containers"] = containersJson };
             Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, json.ToJsonString());
+            lock (fileLock)
+            {
+                File.WriteAllText(file + ".tmp", json.ToJsonString());
+                File.Move(file + ".tmp", file, true);
+            }
         }
     }
 

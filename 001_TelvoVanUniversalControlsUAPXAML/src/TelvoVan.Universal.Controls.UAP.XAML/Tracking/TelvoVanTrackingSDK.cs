@@ -1,5 +1,9 @@
 using TelvoVan.Universal.Win.WinRT.Models;
 using TelvoVan.Universal.Win.WinRT.Core;
+using ControlSettings = TelvoVan.Universal.Win.WinRT.Models.ControlSettings2;
+using InstallationInfo = TelvoVan.Universal.Win.WinRT.Models.InstallationInfo2;
+using NetworkManager = TelvoVan.Universal.Win.WinRT.Core.AdClient;
+using SettingsManager = TelvoVan.Universal.Win.WinRT.Core.SettingsManager2;
 
 namespace TelvoVan.Universal.Controls.Win.XAML.Tracking
 {

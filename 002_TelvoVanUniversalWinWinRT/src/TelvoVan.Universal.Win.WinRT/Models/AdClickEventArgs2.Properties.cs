@@ -1,6 +1,6 @@
 namespace TelvoVan.Universal.Win.WinRT.Models
 {
-    internal sealed partial class AdClickEventArgs2
+    public sealed partial class AdClickEventArgs2
     {
         public AdInfo2 Ad { get; private set; }
     }

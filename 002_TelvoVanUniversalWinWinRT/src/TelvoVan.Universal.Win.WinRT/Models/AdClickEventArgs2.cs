@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace TelvoVan.Universal.Win.WinRT.Models
 {
-    internal sealed partial class AdClickEventArgs2
+    public sealed partial class AdClickEventArgs2
     {
         public AdClickEventArgs2([In]AdInfo2 ad)
         {

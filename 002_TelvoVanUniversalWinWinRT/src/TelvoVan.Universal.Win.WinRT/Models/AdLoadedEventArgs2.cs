@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace TelvoVan.Universal.Win.WinRT.Models
 {
-    internal sealed partial class AdLoadedEventArgs2
+    public sealed partial class AdLoadedEventArgs2
     {
         public AdLoadedEventArgs2([In]AdInfo2 newAd)
         {

@@ -2,7 +2,7 @@ using System;
 
 namespace TelvoVan.Universal.Win.WinRT.Models
 {
-    internal sealed partial class AdLoadingErrorEventArgs2
+    public sealed partial class AdLoadingErrorEventArgs2
     {
         public Exception Error { get; private set; }
     }

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace TelvoVan.Universal.Win.WinRT.Models
 {
-    internal sealed partial class AdLoadingErrorEventArgs2
+    public sealed partial class AdLoadingErrorEventArgs2
     {
         public AdLoadingErrorEventArgs2([In]Exception error)
         {

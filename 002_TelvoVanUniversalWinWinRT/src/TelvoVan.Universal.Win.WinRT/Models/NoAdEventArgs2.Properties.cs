@@ -1,6 +1,6 @@
 namespace TelvoVan.Universal.Win.WinRT.Models
 {
-    internal sealed partial class NoAdEventArgs2
+    public sealed partial class NoAdEventArgs2
     {
         public string Message { get; private set; }
     }

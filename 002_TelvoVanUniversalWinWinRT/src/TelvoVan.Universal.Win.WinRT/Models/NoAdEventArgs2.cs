@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace TelvoVan.Universal.Win.WinRT.Models
 {
-    internal sealed partial class NoAdEventArgs2
+    public sealed partial class NoAdEventArgs2
     {
         public NoAdEventArgs2([In] string message)
         {

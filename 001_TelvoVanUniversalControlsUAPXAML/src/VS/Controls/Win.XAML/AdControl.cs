@@ -21,6 +21,21 @@ using TelvoVan.Helpers;
 using TelvoVan.Universal.Controls.Win.XAML.Tracking;
 using TelvoVan.Universal.Win.WinRT.Core;
 using TelvoVan.Universal.Win.WinRT.Models;
+using ActionManager = TelvoVan.Universal.Win.WinRT.Core.ActionManager2;
+using AdCacher = TelvoVan.Universal.Win.WinRT.Core.AdCache;
+using AdClickEventArgs = TelvoVan.Universal.Win.WinRT.Models.AdClickEventArgs2;
+using AdCoveredEventArgs = TelvoVan.Universal.Win.WinRT.Core.AdCoveredEventArgs2;
+using AdInfo = TelvoVan.Universal.Win.WinRT.Models.AdInfo2;
+using AdLoadedEventArgs = TelvoVan.Universal.Win.WinRT.Models.AdLoadedEventArgs2;
+using AdLoadingErrorEventArgs = TelvoVan.Universal.Win.WinRT.Models.AdLoadingErrorEventArgs2;
+using AdSize = TelvoVan.Universal.Win.WinRT.Models.AdBannerSize;
+using AdSizeToSizeConverter = TelvoVan.Universal.Win.WinRT.Core.AdSizeConverter;
+using ControlSettings = TelvoVan.Universal.Win.WinRT.Models.ControlSettings2;
+using ImageLoadedEventArgs = TelvoVan.Universal.Win.WinRT.Models.ImageLoadedEventArgs2;
+using InstallationInfo = TelvoVan.Universal.Win.WinRT.Models.InstallationInfo2;
+using NetworkManager = TelvoVan.Universal.Win.WinRT.Core.AdClient;
+using NoAdEventArgs = TelvoVan.Universal.Win.WinRT.Models.NoAdEventArgs2;
+using SettingsManager = TelvoVan.Universal.Win.WinRT.Core.SettingsManager2;
 
 namespace TelvoVan.Universal.Controls.Win.XAML
 {
@@ -45,25 +60,25 @@ namespace TelvoVan.Universal.Controls.Win.XAML
             switch (newSize)
             {
                 case "160x600":
-                    adSize = (int)AdSize._160x600;
+                    adSize = (int)AdSize.Banner160x600;
                     break;
                 case "250x125":
-                    adSize = (int)AdSize._250x125;
+                    adSize = (int)AdSize.Banner250x125;
                     break;
                 case "250x250":
-                    adSize = (int)AdSize._250x250;
+                    adSize = (int)AdSize.Banner250x250;
                     break;
                 case "292x60":
-                    adSize = (int)AdSize._292x60;
+                    adSize = (int)AdSize.Banner292x60;
                     break;
                 case "300x250":
-                    adSize = (int)AdSize._300x250;
+                    adSize = (int)AdSize.Banner300x250;
                     break;
                 case "500x130":
-                    adSize = (int)AdSize._500x130;
+                    adSize = (int)AdSize.Banner500x130;
                     break;
                 case "728x90":
-                    adSize = (int)AdSize._728x90;
+                    adSize = (int)AdSize.Banner728x90;
                     break;
             }
 
@@ -115,6 +130,22 @@ namespace TelvoVan.Universal.Controls.Win.XAML
         public event EventHandler<AdLoadedEventArgs> AdLoaded;
         public event EventHandler<AdLoadingErrorEventArgs> AdLoadingError;
         public event EventHandler<AdClickEventArgs> AdClick;
+
+        public AdControl()
+        {
+            this.DefaultStyleKey = typeof(AdControl);
+            this.currentAdInfo = new AdInfo();
+            this.networkManager = new NetworkManager(ControlVersion);
+            this.actionManager = new ActionManager();
+            this.networkManager.AdLoaded += OnNetworkManagerAdLoaded;
+            this.networkManager.NoAd += OnNetworkManagerNoAd;
+            this.networkManager.AdLoadingError += OnNetworkManagerAdLoadingError;
+            this.networkManager.ImageLoaded += OnNetworkManagerImageLoaded;
+            this.networkManager.InstallationLogCompleted += OnInstallationLogCompleted;
+            this.networkManager.ClickLogCompleted += OnClickLoadCompleted;
+            this.Loaded += OnLoaded;
+            this.Unloaded += OnUnloaded;
+        }
 
 
         /// <summary>
@@ -215,7 +246,7 @@ namespace TelvoVan.Universal.Controls.Win.XAML
                 networkManager.InstallationInfo = this.installationInfo;
 
                 // Report installation
-                if ((!this.controlSettings.IsInstallationReported.HasValue) && (TelvoVanTrackingSDK.State == TelvoVanTrackingSDK.TelvoVanSDKState.None))
+                if ((!this.controlSettings.IsInstallationReported.HasValue) && (TelvoVanTrackingSDK.State == TelvoVanTrackingState.Idle))
                 {
                     this.networkManager.ReportInstallation();
                 }
@@ -284,6 +315,7 @@ namespace TelvoVan.Universal.Controls.Win.XAML
             {
                 Interval = TimeSpan.FromSeconds(2)
             };
+            this.animationClickTimer.Tick += this.OnAnimationClickTimerTick;
             this.loadingTimer = new DispatcherTimer();
             loadingTimer.Tick += this.OnLoadingTimerTick;
 
@@ -652,7 +684,7 @@ namespace TelvoVan.Universal.Controls.Win.XAML
         #endregion
 
         #region Other properties
-        private AdSize adSize;
+        private AdSize adSize = AdSize.Banner250x250;
         private AdSize AdSize
         {
             get
