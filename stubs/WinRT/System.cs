@@ -241,3 +241,49 @@ namespace Windows.System.Profile
         }
     }
 }
+
+namespace Windows.ApplicationModel
+{
+    public sealed class PackageVersion
+    {
+        public ushort Major { get; internal set; }
+        public ushort Minor { get; internal set; }
+        public ushort Build { get; internal set; }
+        public ushort Revision { get; internal set; }
+    }
+
+    public sealed class PackageId
+    {
+        public string FamilyName { get; internal set; }
+        public PackageVersion Version { get; internal set; }
+    }
+
+    /// <summary>The program as an installed package: its name, its version, its base directory.</summary>
+    public sealed class Package
+    {
+        private static Package current;
+
+        public static Package Current
+        {
+            get
+            {
+                if (current == null)
+                {
+                    var name = global::System.Reflection.Assembly.GetEntryAssembly()?.GetName();
+                    var v = name?.Version ?? new Version(1, 0, 0, 0);
+                    current = new Package
+                    {
+                        Id = new PackageId { FamilyName = name?.Name ?? "app", Version = new PackageVersion { Major = (ushort)v.Major, Minor = (ushort)v.Minor, Build = (ushort)v.Build, Revision = (ushort)v.Revision } },
+                        InstalledLocation = new Windows.Storage.StorageFolder(AppContext.BaseDirectory)
+                    };
+                }
+                return current;
+            }
+        }
+
+        public PackageId Id { get; private set; }
+        public Windows.Storage.StorageFolder InstalledLocation { get; private set; }
+    }
+}
+
+namespace Windows.UI.StartScreen { internal static class Namespace { } }

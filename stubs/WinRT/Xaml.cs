@@ -195,11 +195,6 @@ namespace Windows.UI.Xaml
 
     public delegate void WindowActivatedEventHandler(object sender, WindowActivatedEventArgs e);
 
-    public sealed class WindowActivatedEventArgs
-    {
-        public CoreWindowActivationState WindowActivationState { get; internal set; }
-    }
-
     public sealed class Window
     {
         private static Window current;
@@ -312,6 +307,11 @@ namespace Windows.UI.Core
     public enum CoreDispatcherPriority { Idle = -2, Low = -1, Normal = 0, High = 1 }
     public delegate void DispatchedHandler();
 
+    public sealed class WindowActivatedEventArgs
+    {
+        public CoreWindowActivationState WindowActivationState { get; internal set; }
+    }
+
     public sealed class CoreCursor
     {
         public CoreCursor(CoreCursorType type, uint id) { Type = type; }
@@ -352,5 +352,15 @@ namespace Windows.UI.Xaml.Markup
     {
         IXamlType GetXamlType(Type type);
         IXamlType GetXamlType(string fullName);
+    }
+}
+
+namespace Microsoft.Advertising.WinRT.UI.XamlAdControl_XamlTypeInfo
+{
+    /// <summary>Microsoft Advertising's metadata provider: the stand-in holds none of its controls.</summary>
+    public sealed class XamlMetaDataProvider : Windows.UI.Xaml.Markup.IXamlMetadataProvider
+    {
+        public Windows.UI.Xaml.Markup.IXamlType GetXamlType(Type type) { return null; }
+        public Windows.UI.Xaml.Markup.IXamlType GetXamlType(string fullName) { return null; }
     }
 }

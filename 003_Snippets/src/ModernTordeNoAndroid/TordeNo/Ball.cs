@@ -435,7 +435,7 @@ namespace TordeNo
         }
         public void renderShadow()
         {
-            g.spriteManager.blitSpriteAlpha((x >> 16) + 10, (y >> 16) + 12, SpriteEnum.BALL_SHADOW, 256 * 3 / 8);
+            g.spriteManager.blitSpriteAlpha((x >> 16) + 10, (y >> 16) + 12, SpriteEnum.BALL_SHADOW, 256 * 3 / 8, 5);
 
         }
 

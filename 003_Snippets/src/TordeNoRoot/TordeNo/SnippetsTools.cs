@@ -10,9 +10,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Windows.Storage;
 using Windows.UI.Popups;
 using TordeNo;
-using TordeNo.engine.application;
 using TordeNo.Networking;
-using TordeNo.network;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using Microsoft.Xna.Framework.Media;
 using Windows.ApplicationModel;
@@ -153,7 +151,7 @@ namespace Snippets
             return createDummyTexture(path + fn);
         }
 
-        public static Texture2D safeLoadFromStream(MemoryStream ms)
+        public static Texture2D safeLoadFromStream(Stream ms)
         {
             try
             {

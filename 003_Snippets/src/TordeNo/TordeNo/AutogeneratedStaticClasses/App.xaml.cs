@@ -491,6 +491,7 @@ namespace TordeNo
         NAU_INI_07 = 188,
         NAU_INI_08 = 189,
         NAU_INI_09 = 190,
+        PAL_START_32 = NAUINI_00,
 
     }
 

@@ -13,6 +13,7 @@ namespace TordeNo
         /// <summary>
         /// Modo contrarreloj, se ha de destruir el máximo de plantas en un tiempo límite.
         /// </summary>
-        TIME_ATTACK = 1
+        TIME_ATTACK = 1,
+        ScoreRush = SCORE_RUSH
     }
 }
