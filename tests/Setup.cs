@@ -59,6 +59,19 @@ namespace Tests
             return output;
         }
 
+        /// <summary>A private static field of the game's code, as text, read between two frames.</summary>
+        public static string Field(Type type, string name)
+        {
+            return GameHost.Get(() => Convert.ToString(type.GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)));
+        }
+
+        /// <summary>Whether a dialog whose text holds the words was shown (and not answered).</summary>
+        public static Windows.UI.Popups.MessageDialog Dialog(string words)
+        {
+            lock (Windows.UI.Popups.MessageDialog.shown)
+                return Windows.UI.Popups.MessageDialog.shown.LastOrDefault(d => (d.Title + d.Content).Contains(words));
+        }
+
         /// <summary>Runs start and waits for the event it should raise.</summary>
         public static T Next<T>(Action<EventHandler<T>> subscribe, Action start)
         {

@@ -312,6 +312,7 @@ namespace TordeNo
 
 		public static void setMenu(MenuType mt, int param)
 		{
+			lockedMainMenuNetMessageProcessing = false;
 			menuStack.Add(mt);
 
 			switch (mt)

@@ -29,6 +29,9 @@ namespace Servers
             builder.WebHost.UseUrls("http://127.0.0.1:" + port);
             var app = builder.Build();
             TelvoVanAdServer.Map(app);
+            Analytics.Map(app);
+            GameServer.Map(app);
+            StudioAdServer.Map(app);
             app.Start();
             return app;
         }

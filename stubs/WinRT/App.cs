@@ -57,6 +57,8 @@ namespace Windows.UI.Xaml
     /// <summary>The UI thread's context: what is posted to it runs at the game loop's next update.</summary>
     internal sealed class UIContext : SynchronizationContext
     {
+        /// <summary>The context of the thread that runs the game, once XamlGame made one.</summary>
+        internal static UIContext current;
         private readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
 
         public override void Post(SendOrPostCallback d, object state) { posted.Enqueue(() => d(state)); }
@@ -101,6 +103,7 @@ namespace MonoGame.Framework
         public static T Create(string launchParameters, CoreWindow window, SwapChainBackgroundPanel swapChainBackgroundPanel)
         {
             var context = new Windows.UI.Xaml.UIContext();
+            Windows.UI.Xaml.UIContext.current = context;
             SynchronizationContext.SetSynchronizationContext(context);
             var game = new T();
             game.Components.Add(new Pump(game, context));

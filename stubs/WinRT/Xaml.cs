@@ -324,13 +324,32 @@ namespace Windows.UI.Core
         public CoreDispatcher Dispatcher { get; } = new CoreDispatcher();
     }
 
-    /// <summary>There is no separate UI thread: the handler runs at once on the caller's thread.</summary>
+    /// <summary>Runs the handler on the game's thread at its next update (XamlGame); with no game, at once.</summary>
     public sealed class CoreDispatcher
     {
         public IAsyncAction RunAsync(CoreDispatcherPriority priority, DispatchedHandler agileCallback)
         {
-            agileCallback();
-            return AsyncOperation<bool>.From(true);
+            var context = Windows.UI.Xaml.UIContext.current;
+            if (context == null)
+            {
+                agileCallback();
+                return AsyncOperation<bool>.From(true);
+            }
+            var done = new global::System.Threading.Tasks.TaskCompletionSource<bool>();
+            context.Post(_ =>
+            {
+                try
+                {
+                    agileCallback();
+                    done.SetResult(true);
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                    throw;
+                }
+            }, null);
+            return new AsyncOperation<bool>(done.Task);
         }
     }
 }

@@ -31,6 +31,7 @@ namespace TordeNo
 		{
 			scoreRushLeaderboard = _isScoreRush;
 			dificultat = _dificultat;
+			GameMenu.lockedMainMenuNetMessageProcessing = true;
 
 			Networking.NetThread.askPlayingRooms();
 

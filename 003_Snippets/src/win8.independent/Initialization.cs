@@ -84,7 +84,8 @@ namespace TordeNo
             g.dorrarenAdvertManager = new AdvertManager3(ref g.cfg.adCfg, rootGrid);
             Vector2 advertPosition = Tools.guiToScreen(new Vector2(480, 80));
             g.dorrarenAdvertManager.setAdvertPosition(new Rectangle(0, 0, (int)advertPosition.X, (int)advertPosition.Y));
-            g.dorrarenAdvertManager.registerAdvertType(new DorrarenAdsManager(rootGrid, "wnb", g.cfg.country));
+            g.dorrarenAdvertManager.registerAdvertType(new DorrarenAdsManager(rootGrid, "wnb", g.cfg.country)
+                .registerClickedEvent(advertID => NetSend.addAdClick(6, advertID.ToString(), "")));
             
             if (g.dorrarenAdvertManager != null)
                 g.dorrarenAdvertManager.setAdvertConfiguration(g.cfg.adCfg.getAdvertString(),SetAdConf.SetConfigurationImmediately);

@@ -1,22 +1,31 @@
-using System;
-
 namespace Snippets
 {
+    /// <summary>
+    /// The advert string: the default one the game starts with, and the one the server sets.
+    /// Kept in Config, so it is saved with it.
+    /// </summary>
     public class AdvertManagerConfiguration
     {
+        public string defaultAdvertString = "";
+        public string advertString = "";
+
         public void setDefaultAdvertString(string str)
         {
-            throw new NotImplementedException();
+            defaultAdvertString = str;
         }
 
         public string getAdvertString()
         {
-            throw new NotImplementedException();
+            return string.IsNullOrEmpty(advertString) ? defaultAdvertString : advertString;
         }
 
+        // true when the string changed
         public bool setAdvertString(string str)
         {
-            throw new NotImplementedException();
+            if (str == advertString)
+                return false;
+            advertString = str;
+            return true;
         }
     }
 }

@@ -380,6 +380,7 @@ namespace TordeNo
 
             g.bulletList.Clear();
             g.aidList.Clear();
+            g.ballList.Clear();
 
             g.level = -1;
 

@@ -246,8 +246,12 @@ namespace TordeNo
                             g.ingameFont.print(g.spriteBatch, g.guiWidth / 2, 220, "Very hard level", PrintFlags.HCenter | PrintFlags.Middle);
                             break;
                     }
+                    g.ingameFont.print(g.spriteBatch, g.guiWidth / 2, 290, "Best: " + globalBestScore + "  #" + globalPos, PrintFlags.HCenter | PrintFlags.Middle);
+                    g.ingameFont.print(g.spriteBatch, g.guiWidth / 2, 330, "Today: " + todayBestScore + "  #" + dailyPos, PrintFlags.HCenter | PrintFlags.Middle);
                 } else {
                     string timeStr = g.game.getTimeString(todayBestScore);
+                    g.ingameFont.print(g.spriteBatch, g.guiWidth / 2, 290, "Best: " + g.game.getTimeString(globalBestScore) + "  #" + globalPos, PrintFlags.HCenter | PrintFlags.Middle);
+                    g.ingameFont.print(g.spriteBatch, g.guiWidth / 2, 330, "Today: " + timeStr + "  #" + dailyPos, PrintFlags.HCenter | PrintFlags.Middle);
                 }
             }
 

@@ -1,0 +1,16 @@
+using System.Linq;
+using TordeNo;
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void TheGameStartsAtTheMainMenu()
+        {
+            GameHost.Start();
+            Assert.Equal(MenuType.MainMenu, GameHost.Get(() => GameMenu.getCurrentMenuType()));
+        }
+    }
+}
