@@ -26,7 +26,7 @@ namespace Tests
             Environment.SetEnvironmentVariable("ALSOFT_DRIVERS", "null");
             thread = new Thread(() => Application.Start(p => new win8_game.App())) { IsBackground = true };
             thread.Start();
-            Setup.WaitFor(() => g.loadPassed && g.status == FSMStatus.FSM_MENU, 60);
+            Setup.WaitFor(() => g.loadPassed && g.status == FSMStatus.FSM_MENU && g.cfg.onlineID != -1, 60);
         }
 
         /// <summary>Runs the action on the game's thread at its next update, and waits for it.</summary>

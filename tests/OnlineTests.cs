@@ -12,6 +12,13 @@ namespace Tests
     /// <summary>The game talking to its server (the stand-in) through NetThread.</summary>
     public class OnlineTests
     {
+        public OnlineTests()
+        {
+            Setup.UseServers();
+            GameHost.Run(() => { g.disableInternetAccess = false; GameMenu.setMenu(MenuType.MainMenu); });
+            GameHost.Frames(5);
+        }
+
         static string FinalScreen() { return Setup.Field(typeof(MenuScoreRushFinish), "status"); }
 
         static void Finish(GameMode mode, int level, int score, int[] times = null)
@@ -33,7 +40,6 @@ namespace Tests
         [Fact]
         public void HelloReachesTheServerAndItsAnswerIsApplied()
         {
-            GameHost.Start();
             Setup.WaitFor(() => g.cfg.onlineID != -1);
             GameServer.User user;
             lock (GameServer.Users)
@@ -51,7 +57,6 @@ namespace Tests
         [Fact]
         public void RecordsAreSentAndTheFinalScreenShowsBestAndPositions()
         {
-            GameHost.Start();
             Finish(GameMode.SCORE_RUSH, 12, 73310);
             Setup.WaitFor(() => FinalScreen() == "ReceivedRecord");
             Assert.Equal("73310", Setup.Field(typeof(MenuScoreRushFinish), "globalBestScore"));
@@ -70,7 +75,6 @@ namespace Tests
         [Fact]
         public void WithoutServerOrInternetTheRecordWaits()
         {
-            GameHost.Start();
             Setup.UseDeadProxy();
             Finish(GameMode.SCORE_RUSH, 9, 1111);
             Setup.WaitFor(() => FinalScreen() == "ErrorReceivingRecord");
@@ -91,7 +95,6 @@ namespace Tests
         [Fact]
         public void SetNameGivesNameChanged()
         {
-            GameHost.Start();
             Setup.WaitFor(() => g.cfg.onlineID != -1);
             GameHost.Run(() => GameMenu.setMenu(MenuType.OptionsOnline));
             GameHost.Run(() => GameMenu.handleChangeOnlineName());
@@ -104,7 +107,6 @@ namespace Tests
         [Fact]
         public void TheLeaderboardListsTheServersRecordsAndPages()
         {
-            GameHost.Start();
             lock (GameServer.Users)
             {
                 for (int i = 0; i < 25; i++)
@@ -141,7 +143,6 @@ namespace Tests
         [Fact]
         public void AMessageThatCouldNotBeSentSurvivesARestart()
         {
-            GameHost.Start();
             Setup.UseDeadProxy();
             Finish(GameMode.SCORE_RUSH, 7, 4477);
             Setup.WaitFor(() => FinalScreen() == "ErrorReceivingRecord");

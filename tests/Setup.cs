@@ -14,6 +14,12 @@ namespace Tests
 {
     static class Setup
     {
+        static Setup()
+        {
+            // the game, its server and the tests share this process: enough threads for all of them
+            System.Threading.ThreadPool.SetMinThreads(64, 64);
+        }
+
         /// <summary>Points the app's data folder (ApplicationData) at a new empty folder.</summary>
         public static string FreshAppData()
         {

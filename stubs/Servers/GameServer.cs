@@ -7,6 +7,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 
@@ -54,20 +55,20 @@ namespace Servers
         public static void Map(WebApplication app)
         {
             var api = app.MapGroup("/").RequireHost(Host);
-            api.MapPost("/hello.php", (HttpContext c) => Answer(c, Hello));
-            api.MapPost("/setName.php", (HttpContext c) => Answer(c, SetName));
-            api.MapPost("/addUser.php", (HttpContext c) => Answer(c, AddUser));
-            api.MapPost("/getRooms.php", (HttpContext c) => Answer(c, GetRooms));
-            api.MapPost("/setScoreRush.php", (HttpContext c) => Answer(c, (u, d) => SetRecord(u, d, ScoreRush, "SET_SCORE_RUSH", "difficulty", "score", true)));
-            api.MapPost("/setTimeAttack.php", (HttpContext c) => Answer(c, (u, d) => SetRecord(u, d, TimeAttack, "SET_TIME_ATTACK", "startLevel", "time", false)));
-            api.MapPost("/getTable.php", (HttpContext c) => Answer(c, GetTable));
-            api.MapPost("/adClick.php", (HttpContext c) => Answer(c, (u, d) => { AdClicks.Add(d.GetValueOrDefault("advertID")); return "OK"; }));
+            api.MapPost("/hello.php", (HttpRequest r) => Answer(r, Hello));
+            api.MapPost("/setName.php", (HttpRequest r) => Answer(r, SetName));
+            api.MapPost("/addUser.php", (HttpRequest r) => Answer(r, AddUser));
+            api.MapPost("/getRooms.php", (HttpRequest r) => Answer(r, GetRooms));
+            api.MapPost("/setScoreRush.php", (HttpRequest r) => Answer(r, (u, d) => SetRecord(u, d, ScoreRush, "SET_SCORE_RUSH", "difficulty", "score", true)));
+            api.MapPost("/setTimeAttack.php", (HttpRequest r) => Answer(r, (u, d) => SetRecord(u, d, TimeAttack, "SET_TIME_ATTACK", "startLevel", "time", false)));
+            api.MapPost("/getTable.php", (HttpRequest r) => Answer(r, GetTable));
+            api.MapPost("/adClick.php", (HttpRequest r) => Answer(r, (u, d) => { AdClicks.Add(d.GetValueOrDefault("advertID")); return "OK"; }));
         }
 
-        static string Answer(HttpContext context, Func<User, Dictionary<string, string>, string> handler)
+        static async Task<string> Answer(HttpRequest request, Func<User, Dictionary<string, string>, string> handler)
         {
             var data = new Dictionary<string, string>();
-            foreach (var line in new StreamReader(context.Request.Body).ReadToEndAsync().Result.Split('\n'))
+            foreach (var line in (await new StreamReader(request.Body).ReadToEndAsync()).Split('\n'))
             {
                 int eq = line.IndexOf('=');
                 if (eq > 0)
@@ -78,7 +79,7 @@ namespace Servers
                 User user;
                 Users.TryGetValue(data.GetValueOrDefault("uid", ""), out user);
                 string answer = handler(user, data);
-                Console.WriteLine("Game server: " + context.Request.Path + " -> " + answer.Split('\n')[0]);
+                Console.WriteLine("Game server: " + request.Path + " -> " + answer.Split('\n')[0]);
                 return answer;
             }
         }
