@@ -28,7 +28,7 @@ namespace Snippets
                 TordeNo.g.backPressed = false;
                 this.internalDismissAd();
                 this.trackGameClick(ad, label, "skip");
-                if (adShownCount == 1)
+                if (this.isExitAd)
                 {
                     TordeNo.g.mainFSM.Exit();
                 }
