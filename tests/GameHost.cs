@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using TordeNo;
@@ -72,6 +73,13 @@ namespace Tests
             Frames(3);
             Xdotool("mouseup", "1");
             Frames(3);
+        }
+
+        /// <summary>Clicks the item of the menu on screen that shows the text.</summary>
+        public static void TapMenu(string text)
+        {
+            var item = Get(() => ((System.Collections.Generic.List<MenuItem>)typeof(MenuManager).GetField("currentMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Single(i => i.text == text));
+            Tap(item.rect.Center.X, item.rect.Center.Y);
         }
 
         public static void Key(string key)

@@ -632,9 +632,9 @@ namespace TordeNo
 					if (g.cfg.boughtDiamonds - g.cfg.spentBoughtDiamonds > 20)
 						visible = true;
 
+					MenuGenerator.RtDraw();
 					if (!visible)
 					{
-						MenuGenerator.RtDraw();
 						Button1.drawButton("removeAds", "Remove Ads", g.spriteBatch, g.guiWidth / 2, 160, 0, false);
 					}
 				}
