@@ -75,6 +75,7 @@ namespace Tests
             TapOwnAd(240, 603);
             Assert.False(ShowsOwnAd());
             Assert.Contains("Launcher: ms-windows-store:Publisher?name=Example%20Studio", output.ToString());
+            Setup.WaitFor(() => TrackerTests.Sent("ec", "fullAdvert", "ea", "moreGames") && TrackerTests.Sent("ec", "fullAdvert", "ea", "game_2"));
 
             GameHost.Advance(121000);
             GameHost.Run(() => g.mainFSM.initMainMenu(true));

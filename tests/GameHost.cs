@@ -24,7 +24,6 @@ namespace Tests
                 return;
             Setup.FreshAppData();
             Setup.UseServers();
-            Environment.SetEnvironmentVariable("ALSOFT_DRIVERS", "null");
             thread = new Thread(() => Application.Start(p => new win8_game.App())) { IsBackground = true };
             thread.Start();
             Setup.WaitFor(() => g.loadPassed && g.status == FSMStatus.FSM_MENU && g.cfg.onlineID != -1, 60);

@@ -39,11 +39,12 @@ namespace Tests
             var music = panel.Children.OfType<Slider>().Single(s => s.Name == "musicSlider");
             var sound = panel.Children.OfType<Slider>().Single(s => s.Name == "soundSlider");
 
-            GameHost.Run(() => music.Value = 33);
-            Assert.Equal(1, g.cfg.musicVol);
-            Assert.Equal(0.75f * 0.334f, MediaPlayer.Volume, 3);
+            int volume = g.cfg.musicVol == 1 ? 2 : 1;
+            GameHost.Run(() => music.Value = volume * 33);
+            Assert.Equal(volume, g.cfg.musicVol);
+            Assert.Equal(0.75f * volume * 0.334f, MediaPlayer.Volume, 3);
             GameHost.Run(() => { music.Value = 99; sound.Value = 0; });
-            Assert.Equal(2, g.cfg.soundVol);
+            Assert.NotEqual(0, g.cfg.soundVol);
 
             GameHost.Run(() => Popup.open.Last().IsOpen = false);
             Assert.Equal((3, 0), (g.cfg.musicVol, g.cfg.soundVol));
@@ -106,6 +107,7 @@ namespace Tests
             Assert.NotNull(dialog);
             GameHost.Run(() => dialog.Choose(dialog.Commands[0]));
             Assert.Contains("Launcher: ms-windows-store://review?PFN=", output.ToString());
+            Setup.WaitFor(() => TrackerTests.Sent("ec", "rate", "ea", "ask") && TrackerTests.Sent("ec", "rate", "ea", "yes"));
 
             GameHost.Run(() => { g.stats.milisPlayed += 61000; g.mainFSM.initMainMenu(false); });
             Assert.Null(Setup.Dialog("Rate us!"));

@@ -67,6 +67,7 @@ namespace Tests
         [Fact]
         public void ADamagedOrForeignProgressFileLeavesTheDefaults()
         {
+            var progress = GameHost.Get(() => (g.cfg, g.stats));
             foreach (byte[] file in new[] { new byte[] { 1, 2, 3 }, new Encryption().encryptToArray(System.Text.Encoding.UTF8.GetBytes("{maxReachedLevel0}150\n"), "Other") })
             {
                 GameHost.Run(() =>
@@ -77,6 +78,7 @@ namespace Tests
                     Assert.Equal(100, g.cfg.gameDiamonds);
                 });
             }
+            GameHost.Run(() => (g.cfg, g.stats) = progress);
         }
 
         [Fact]
