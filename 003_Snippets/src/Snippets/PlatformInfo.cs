@@ -74,7 +74,7 @@ namespace Snippets
 		{
 			try
 			{
-				return GlobalizationPreferences.Languages[0];
+				return GlobalizationPreferences.Languages[0].Split('-')[0];
 			}
 			catch
 			{
