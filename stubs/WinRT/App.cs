@@ -21,7 +21,6 @@ namespace Windows.UI.Xaml
     public sealed class UnhandledExceptionEventArgs
     {
         public Exception Exception { get; internal set; }
-        public string Message { get { return Exception.Message; } }
         public bool Handled { get; set; }
     }
 
@@ -84,10 +83,7 @@ namespace Windows.UI.Xaml
 
 namespace Windows.ApplicationModel.Activation
 {
-    public sealed class LaunchActivatedEventArgs
-    {
-        public string Arguments { get { return ""; } }
-    }
+    public sealed class LaunchActivatedEventArgs { }
 }
 
 namespace Windows.UI.Xaml.Navigation

@@ -105,7 +105,6 @@ namespace Windows.Security.Cryptography.Core
     public static class HashAlgorithmNames
     {
         public static string Sha1 { get { return "SHA1"; } }
-        public static string Md5 { get { return "MD5"; } }
     }
 
     public sealed class HashAlgorithmProvider
@@ -151,7 +150,7 @@ namespace Windows.ApplicationModel.Store
 
         internal static void AddLicenseForTest(string productId)
         {
-            license.licenses[productId] = new ProductLicense { ProductId = productId, IsActive = true };
+            license.licenses[productId] = new ProductLicense { ProductId = productId };
             license.RaiseLicenseChanged();
         }
     }
@@ -169,7 +168,6 @@ namespace Windows.ApplicationModel.Store
     public sealed class ProductLicense
     {
         public string ProductId { get; internal set; }
-        public bool IsActive { get; internal set; }
     }
 
     public enum ProductPurchaseStatus { Succeeded, AlreadyPurchased, NotFulfilled, NotPurchased }

@@ -71,8 +71,6 @@ namespace Windows.UI.Xaml
             if (!Equals(old, value) && dp.metadata.changed != null)
                 dp.metadata.changed(this, new DependencyPropertyChangedEventArgs { OldValue = old, NewValue = value });
         }
-
-        public CoreDispatcher Dispatcher { get { return Window.Current.CoreWindow.Dispatcher; } }
     }
 
     public class UIElement : DependencyObject
@@ -139,8 +137,6 @@ namespace Windows.UI.Xaml
         // What the user does through the host: a tap, the pointer.
         internal void RaiseTapped() { if (Tapped != null) Tapped(this, new TappedRoutedEventArgs()); }
         internal void RaisePointerPressed() { if (PointerPressed != null) PointerPressed(this, new PointerRoutedEventArgs()); }
-        internal void RaisePointerEntered() { if (PointerEntered != null) PointerEntered(this, new PointerRoutedEventArgs()); }
-        internal void RaisePointerExited() { if (PointerExited != null) PointerExited(this, new PointerRoutedEventArgs()); }
     }
 
     public class FrameworkElement : UIElement
@@ -222,13 +218,6 @@ namespace Windows.UI.Xaml
         public event WindowActivatedEventHandler Activated;
 
         public void Activate() { }
-
-        /// <summary>The host tells the app that its window gained or lost the focus.</summary>
-        internal void RaiseActivated(CoreWindowActivationState state)
-        {
-            if (Activated != null)
-                Activated(this, new WindowActivatedEventArgs { WindowActivationState = state });
-        }
     }
 
     /// <summary>Ticks from a timer thread at each Interval while enabled.</summary>

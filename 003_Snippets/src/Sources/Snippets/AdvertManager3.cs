@@ -23,7 +23,6 @@ namespace Snippets
         AdvertManagerImplementation3 serving;
         int nextInOrder;
         int orderEndMilis;
-        bool stopped;
 
         public AdvertManager3(ref AdvertManagerConfiguration _cfg, Grid rootGrid)
         {
@@ -65,12 +64,8 @@ namespace Snippets
         {
             if (noAdvertsPurchased)
             {
-                if (!stopped)
-                {
-                    stopServing();
-                    showAdvertContainer(false);
-                    stopped = true;
-                }
+                stopServing();
+                showAdvertContainer(false);
                 return;
             }
 

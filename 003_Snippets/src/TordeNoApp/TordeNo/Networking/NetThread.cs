@@ -75,22 +75,28 @@ namespace TordeNo.Networking
                         continue;
 
                     bool sent = msg.downloadFile ? download(msg) : post(msg);
-                    if (sent)
-                        failureReported.Remove(msg);
                     if (sent || !msg.isImportant)
                     {
                         lock (requestQueue)
                             requestQueue.Remove(msg);
+                        failureReported.Remove(msg);
+                        answer(msg);
                     }
-
-                    // a failure is answered once; the message is then retried quietly
-                    if (!msg.downloadFile && (sent || failureReported.Add(msg)))
+                    else if (failureReported.Add(msg))
                     {
-                        lock (responseQueue)
-                            responseQueue.Enqueue(msg);
+                        // an important message's first failure is answered; it is then retried quietly
+                        answer(msg);
                     }
                 }
             }
+        }
+
+        static void answer(NetMessage msg)
+        {
+            if (msg.downloadFile)
+                return;
+            lock (responseQueue)
+                responseQueue.Enqueue(msg);
         }
 
         static bool post(NetMessage msg)
