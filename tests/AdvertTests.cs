@@ -16,9 +16,8 @@ namespace Tests
     {
         public AdvertTests()
         {
-            GameHost.Start();
+            GameHost.Reset();
             Setup.UseServers();
-            GameHost.Run(() => { g.status = FSMStatus.FSM_MENU; GameMenu.setMenu(MenuType.MainMenu); });
         }
 
         /// <summary>A tap at an exact point of the own ad's screen (its buttons are as thin as their missing art).</summary>
@@ -71,7 +70,7 @@ namespace Tests
 
             GameHost.Advance(121000);
             GameHost.Run(() => g.mainFSM.initMainMenu(true));
-            GameHost.Frames(1);
+            GameHost.Drawn();
             TapOwnAd(240, 603);
             Assert.False(ShowsOwnAd());
             Assert.Contains("Launcher: ms-windows-store:Publisher?name=Example%20Studio", output.ToString());
@@ -79,7 +78,7 @@ namespace Tests
 
             GameHost.Advance(121000);
             GameHost.Run(() => g.mainFSM.initMainMenu(true));
-            GameHost.Frames(1);
+            GameHost.Drawn();
             TapOwnAd(240, 701);
             Assert.False(ShowsOwnAd());
 

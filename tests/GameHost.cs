@@ -29,6 +29,25 @@ namespace Tests
             Setup.WaitFor(() => g.loadPassed && g.status == FSMStatus.FSM_MENU && g.cfg.onlineID != -1, 60);
         }
 
+        /// <summary>Back at the main menu, with nothing on top of it.</summary>
+        public static void Reset()
+        {
+            Start();
+            Run(() =>
+            {
+                g.ownAdsControl = null;
+                g.status = FSMStatus.FSM_MENU;
+                GameMenu.setMenu(MenuType.MainMenu);
+            });
+        }
+
+        /// <summary>Waits until the game has drawn a frame.</summary>
+        public static void Drawn()
+        {
+            Run(() => g.lastViewport = new Microsoft.Xna.Framework.Graphics.Viewport());
+            Setup.WaitFor(() => Get(() => g.lastViewport.Width != 0));
+        }
+
         /// <summary>Runs the action on the game's thread at its next update, and waits for it.</summary>
         public static void Run(Action action)
         {

@@ -9,7 +9,7 @@ namespace Tests
     {
         public GameplayTests()
         {
-            GameHost.Start();
+            GameHost.Reset();
             Setup.UseServers();
         }
 

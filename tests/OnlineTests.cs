@@ -14,8 +14,9 @@ namespace Tests
     {
         public OnlineTests()
         {
+            GameHost.Reset();
             Setup.UseServers();
-            GameHost.Run(() => { g.disableInternetAccess = false; GameMenu.setMenu(MenuType.MainMenu); });
+            GameHost.Run(() => g.disableInternetAccess = false);
             GameHost.Frames(5);
         }
 

@@ -17,9 +17,8 @@ namespace Tests
     {
         public OptionsAndStoreTests()
         {
-            GameHost.Start();
+            GameHost.Reset();
             Setup.UseServers();
-            GameHost.Run(() => { g.status = FSMStatus.FSM_MENU; GameMenu.setMenu(MenuType.MainMenu); });
         }
 
         /// <summary>Options on the main menu, then the charm's command, as the user picks them.</summary>

@@ -13,8 +13,8 @@ namespace Tests
     {
         public StartTests()
         {
-            GameHost.Start();
-            GameHost.Run(() => { g.status = FSMStatus.FSM_MENU; GameStorage.eraseTombstone(); g.mainFSM.initMainMenu(false); });
+            GameHost.Reset();
+            GameHost.Run(() => { GameStorage.eraseTombstone(); g.mainFSM.initMainMenu(false); });
         }
 
         static MenuType Menu() { return GameHost.Get(() => GameMenu.getCurrentMenuType()); }

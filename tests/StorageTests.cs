@@ -11,7 +11,7 @@ namespace Tests
     {
         public StorageTests()
         {
-            GameHost.Start();
+            GameHost.Reset();
             Setup.UseServers();
         }
 

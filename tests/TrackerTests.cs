@@ -12,7 +12,7 @@ namespace Tests
     {
         public TrackerTests()
         {
-            GameHost.Start();
+            GameHost.Reset();
             Setup.UseServers();
         }
 
