@@ -108,8 +108,9 @@ namespace Tests
             Assert.Contains("Launcher: ms-windows-store://review?PFN=", output.ToString());
             Setup.WaitFor(() => TrackerTests.Sent("ec", "rate", "ea", "ask") && TrackerTests.Sent("ec", "rate", "ea", "yes"));
 
+            output = Setup.CaptureConsole();
             GameHost.Run(() => { g.stats.milisPlayed += 61000; g.mainFSM.initMainMenu(false); });
-            Assert.Null(Setup.Dialog("Rate us!"));
+            Assert.DoesNotContain("Rate us!", output.ToString());
         }
     }
 }
