@@ -43,7 +43,7 @@ namespace Snippets
             return KMLReaderStatus.EndOfFile;
         }
 
-        public static string unescape(string value)
+        static string unescape(string value)
         {
             var sb = new StringBuilder(value.Length);
             for (int i = 0; i < value.Length; i++)

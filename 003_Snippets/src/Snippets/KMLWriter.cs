@@ -46,7 +46,7 @@ namespace Snippets
                 tabLevel--;
         }
 
-        public static string escape(string value)
+        static string escape(string value)
         {
             return (value ?? "").Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n");
         }

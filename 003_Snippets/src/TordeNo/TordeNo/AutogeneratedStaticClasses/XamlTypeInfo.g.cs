@@ -26,15 +26,11 @@ namespace TordeNo.xamlMG_WNB_XamlTypeInfo
     /// </summary>
     internal class XamlUserType : XamlSystemBaseType
     {
-        XamlTypeInfoProvider _provider;
-        global::Windows.UI.Xaml.Markup.IXamlType _baseType;
         bool _isLocalType;
 
         public XamlUserType(XamlTypeInfoProvider provider, string fullName, Type fullType, global::Windows.UI.Xaml.Markup.IXamlType baseType)
             : base(fullName, fullType)
         {
-            _provider = provider;
-            _baseType = baseType;
         }
 
         override public bool IsConstructible { get { return UnderlyingType.GetConstructor(Type.EmptyTypes) != null; } }
