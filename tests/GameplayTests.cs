@@ -153,6 +153,16 @@ namespace Tests
             Assert.Equal(10, GameHost.Get(() => g.cfg.gameDiamonds));
             GameHost.Key("Escape");
             Assert.Equal(GameStatus.SHOW_BOOST_MODE, GameHost.Get(() => g.gameStatus));
+
+            GameHost.Tap(80, 580);
+            GameHost.Drawn();
+            Assert.Equal(new[] { "dia500.0", "dia1000.0", "dia2500.0", "dia5000.0", "dia10000.0" }, GameHost.Get(() =>
+                new[] { "dia500", "dia1000", "dia2500", "dia5000", "dia10000" }.Select(p => g.inAppManager.getInAppByID(g.inAppManager.getFirstAvailableOf(p))?.productID).ToArray()));
+            var output = Setup.CaptureConsole();
+            GameHost.Tap(236, 250);
+            Setup.WaitFor(() => output.ToString().Contains("Store: purchase of dia500.0 not completed"));
+            Assert.Equal(GameStatus.SHOW_BOOST_MODE, GameHost.Get(() => g.gameStatus));
+            Assert.Equal((10, 0), GameHost.Get(() => (g.cfg.gameDiamonds, g.cfg.boughtDiamonds)));
         }
 
         [Fact]

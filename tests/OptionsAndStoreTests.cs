@@ -71,7 +71,7 @@ namespace Tests
             Setup.WaitFor(() => output.ToString().Contains("Store: purchase of removeAds not completed"));
             Assert.False(GameHost.Get(() => g.cfg.noAdvertsPurchased));
 
-            GameHost.Run(() => { CurrentApp.AddLicenseForTest("removeAds.0"); CurrentApp.AddLicenseForTest("dia500.0"); CurrentApp.AddLicenseForTest("dia1000.0"); });
+            GameHost.Run(() => { CurrentApp.AddLicenseForTest("removeAds"); CurrentApp.AddLicenseForTest("dia500.0"); CurrentApp.AddLicenseForTest("dia1000.0"); });
             try
             {
                 GameHost.Run(() => Assert.Equal((true, 1500), (g.cfg.noAdvertsPurchased, g.cfg.boughtDiamonds)));

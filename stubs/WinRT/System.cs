@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
@@ -128,10 +129,21 @@ namespace Windows.Security.Cryptography.Core
 namespace Windows.ApplicationModel.Store
 {
     /// <summary>The store as seen by an app nobody has paid for: no licences, every purchase
-    /// NotPurchased, an empty listing. Only a test's own call may add a licence.</summary>
+    /// NotPurchased, a listing of the app's catalogue. Only a test's own call may add a licence.</summary>
     public static class CurrentApp
     {
         private static readonly LicenseInformation license = new LicenseInformation();
+
+        /// <summary>The app's products in the store: Remove Ads and the diamond packs.</summary>
+        private static readonly Dictionary<string, ProductListing> catalogue = new[]
+        {
+            new ProductListing { ProductId = "removeAds", Name = "Remove Ads", FormattedPrice = "$1.99" },
+            new ProductListing { ProductId = "dia500.0", Name = "500 Diamonds", FormattedPrice = "$0.99" },
+            new ProductListing { ProductId = "dia1000.0", Name = "1000 Diamonds", FormattedPrice = "$1.49" },
+            new ProductListing { ProductId = "dia2500.0", Name = "2500 Diamonds", FormattedPrice = "$2.99" },
+            new ProductListing { ProductId = "dia5000.0", Name = "5000 Diamonds", FormattedPrice = "$4.99" },
+            new ProductListing { ProductId = "dia10000.0", Name = "10000 Diamonds", FormattedPrice = "$7.99" },
+        }.ToDictionary(p => p.ProductId);
 
         /// <summary>A side-loaded app has no store id.</summary>
         public static Guid AppId { get { return Guid.Empty; } }
@@ -145,7 +157,7 @@ namespace Windows.ApplicationModel.Store
 
         public static IAsyncOperation<ListingInformation> LoadListingInformationAsync()
         {
-            return AsyncOperation<ListingInformation>.From(new ListingInformation());
+            return AsyncOperation<ListingInformation>.From(new ListingInformation { ProductListings = catalogue });
         }
 
         internal static void AddLicenseForTest(string productId)
@@ -179,7 +191,7 @@ namespace Windows.ApplicationModel.Store
 
     public sealed class ListingInformation
     {
-        public IReadOnlyDictionary<string, ProductListing> ProductListings { get { return new Dictionary<string, ProductListing>(); } }
+        public IReadOnlyDictionary<string, ProductListing> ProductListings { get; internal set; }
     }
 
     public sealed class ProductListing

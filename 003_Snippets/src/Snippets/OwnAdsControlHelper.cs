@@ -28,7 +28,7 @@ namespace Snippets
                 TordeNo.g.backPressed = false;
                 this.internalDismissAd();
                 this.trackGameClick(ad, label, "skip");
-                if (this.isExitAd)
+                if (adShownCount == 1)
                 {
                     TordeNo.g.mainFSM.Exit();
                 }

@@ -79,7 +79,7 @@ namespace TordeNo
             }
             g.cfg.boughtDiamonds = diamonds;
 
-            g.cfg.noAdvertsPurchased = g.inAppManager.isPurchased("removeAds.0");
+            g.cfg.noAdvertsPurchased = g.inAppManager.isPurchased("removeAds");
             if (g.cfg.iapLogAll)
                 inAppErrorCallback(string.Format("inAppStatus changed ended: td {0}  ads {1}", diamonds, g.cfg.noAdvertsPurchased));
         }
