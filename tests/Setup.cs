@@ -30,13 +30,13 @@ namespace Tests
 
         private static WebApplication servers;
 
-        /// <summary>Starts the server stand-in (once) and sends HTTP through it, as http_proxy does.</summary>
+        /// <summary>Starts the server stand-in (once) and sends HTTP through it, as http_proxy does (this machine's own addresses excepted).</summary>
         public static string UseServers()
         {
             if (servers == null)
                 servers = Servers.Program.Start(0);
             string url = servers.Urls.First();
-            HttpClient.DefaultProxy = new WebProxy(url);
+            HttpClient.DefaultProxy = new WebProxy(url, true);
             return url;
         }
 

@@ -1,5 +1,8 @@
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using Snippets;
 using TordeNo;
 using Xunit;
@@ -90,6 +93,35 @@ namespace Tests
             Assert.False(success);
             Assert.Null(enc.decryptToArray(data, "Amber", out success));
             Assert.False(success);
+        }
+
+        [Fact]
+        public void BetweenHoldsFromTheFirstValueUpToTheSecond()
+        {
+            Assert.True(Tools.between(5, 0, 10));
+            Assert.True(Tools.between(0, 0, 10));
+            Assert.False(Tools.between(10, 0, 10));
+            Assert.False(Tools.between(-5, 0, 10));
+        }
+
+        [Fact]
+        public async Task AGetSendsItsHeadersAndAFailedOneReachesTheCallback()
+        {
+            Setup.UseServers();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var answered = new TaskCompletionSource<System.Exception>();
+            var client = new DorrarenTTPClient();
+            client.addHeader("X-Dorraren", "banner");
+            client.GETAsync("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/ad", (data, e) => answered.TrySetResult(e));
+            using (var connection = listener.AcceptTcpClient())
+            {
+                var request = new byte[4096];
+                int read = connection.GetStream().Read(request, 0, request.Length);
+                Assert.Contains("X-Dorraren: banner", Encoding.ASCII.GetString(request, 0, read));
+            }
+            listener.Stop();
+            Assert.NotNull(await answered.Task.WaitAsync(System.TimeSpan.FromSeconds(20)));
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using TelvoVan.Universal.Win.WinRT.Core;
 using TelvoVan.Universal.Win.WinRT.Models;
+using Windows.Foundation;
+using Windows.UI.Xaml;
 using Xunit;
 
 namespace Tests
@@ -34,6 +36,29 @@ namespace Tests
             Assert.Equal("Landscape", read.ViewMode);
             Assert.Equal("Banner300x250", read.AdSize);
             Assert.True(read.IsInstallationReported);
+
+            var interstitial = InterstitialSettingsHelper.GetSettings("9.0.0.1", false);
+            interstitial.IsInstallationReported = false;
+            InterstitialSettingsHelper.SaveSettings(interstitial);
+            Assert.False(InterstitialSettingsHelper.GetSettings("9.0.0.1", false).IsInstallationReported);
+        }
+
+        [Fact]
+        public void APhoneBannerIsAsWideAsTheScreenInEitherOrientation()
+        {
+            var bounds = Window.Current.Bounds;
+            try
+            {
+                foreach (var screen in new[] { new Rect(0, 0, 480, 800), new Rect(0, 0, 800, 480) })
+                {
+                    Window.Current.Bounds = screen;
+                    Assert.Equal(new Size(screen.Width, screen.Width / 6), AdSizeConverter.Convert(AdBannerSize.BannerWP));
+                }
+            }
+            finally
+            {
+                Window.Current.Bounds = bounds;
+            }
         }
 
         [Fact]

@@ -66,11 +66,14 @@ namespace Windows.Web.Http
 
     public sealed class HttpClient
     {
-        public IAsyncOperation<HttpResponseMessage> GetAsync(Uri uri)
+        public IAsyncOperation<HttpResponseMessage> SendRequestAsync(HttpRequestMessage request)
         {
             return Task.Run(async () =>
             {
-                var response = await new global::System.Net.Http.HttpClient().GetAsync(uri);
+                var message = new global::System.Net.Http.HttpRequestMessage(global::System.Net.Http.HttpMethod.Get, request.RequestUri);
+                foreach (var header in request.Headers)
+                    message.Headers.Add(header.Key, header.Value);
+                var response = await new global::System.Net.Http.HttpClient().SendAsync(message);
                 return new HttpResponseMessage { IsSuccessStatusCode = response.IsSuccessStatusCode, Content = new HttpContent(response.Content) };
             }).AsAsyncOperation();
         }

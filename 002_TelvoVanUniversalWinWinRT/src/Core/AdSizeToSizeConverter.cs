@@ -108,8 +108,8 @@ namespace TelvoVan.Universal.Win.WinRT.Core
                     size.Height = b.Height;
                     break;
                 case ApplicationViewOrientation.Portrait:
-                    size.Width = b.Height;
-                    size.Height = b.Width;
+                    size.Width = b.Width;
+                    size.Height = b.Height;
                     break;
                 default: //Other orientation
                     size.Width = b.Height;

@@ -335,6 +335,17 @@ namespace Snippets
 		    for (int i = 0; i < text.Length; i++)
 		    {
 			    char ch = text[i];
+			    if (ch == '~')
+			    {
+				    string str = text.ToString();
+				    int end = str.IndexOf('~', i + 1);
+				    if (end != -1)
+				    {
+					    parseControlCode(str, i);
+					    i = end;
+					    continue;
+				    }
+			    }
 			    if (ch == '\r')
 			    {
 				    continue;
@@ -434,6 +445,15 @@ namespace Snippets
 		    for (int i = 0; i < text.Length; i++)
 		    {
 			    char ch = text[i];
+			    if (ch == '~')
+			    {
+				    int end = text.ToString().IndexOf('~', i + 1);
+				    if (end != -1)
+				    {
+					    i = end;
+					    continue;
+				    }
+			    }
 			    if (ch == ' ')
 			    {
                     if ((flags & PrintFlags.FixedFont) != 0)

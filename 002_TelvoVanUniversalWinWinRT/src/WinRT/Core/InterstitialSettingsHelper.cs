@@ -96,7 +96,7 @@ namespace TelvoVan.Universal.Win.WinRT.Core
                 if (composite != null)
                 {
                     settings.InstallationId = (Guid)composite["InstallationId"];
-                    if (composite["InstallationReportedOn"] != null)
+                    if (composite["InstallationReportedOn"] as bool? == true)
                     {
                         settings.IsInstallationReported = true;
                     }

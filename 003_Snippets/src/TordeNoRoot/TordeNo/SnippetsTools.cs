@@ -505,8 +505,8 @@ namespace Snippets
 
         public static bool between(float val, float v1, float v2)
         {
-            if (v1 < val) return false;
-            if (v2 >= val) return false;
+            if (val < v1) return false;
+            if (val >= v2) return false;
             return true;
         }
 

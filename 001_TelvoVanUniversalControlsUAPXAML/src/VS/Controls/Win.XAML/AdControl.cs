@@ -301,15 +301,6 @@ namespace TelvoVan.Universal.Controls.Win.XAML
             HookUpToUIElements();
 
             DetermineCheckMarkerVisibility();
-            if (!DesignMode.DesignModeEnabled)
-            {
-                await this.SetLogoImage();
-                SetWPScreenInformation();
-            }
-
-            SetInDesignerTexts();
-
-            ChangeSize(this.AdSize);
 
             this.animationClickTimer = new DispatcherTimer()
             {
@@ -324,6 +315,17 @@ namespace TelvoVan.Universal.Controls.Win.XAML
                 Interval = TimeSpan.FromSeconds(3)
             };
             this.loggingTimer.Tick += this.OnLoggingTimerTick;
+
+            if (!DesignMode.DesignModeEnabled)
+            {
+                await this.SetLogoImage();
+                SetWPScreenInformation();
+            }
+
+            SetInDesignerTexts();
+
+            ChangeSize(this.AdSize);
+
             LoadNewAd();
         }
 

@@ -121,7 +121,7 @@ namespace Snippets {
 			writeToMS(ms, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n");
 			writeToMS(ms, "<resources>\n");
 			foreach (string key in translation.Keys) {
-				writeToMS(ms, String.Format("\t<string name=\"{0}\">{1}</string>\n", key, translation[key]));
+				writeToMS(ms, String.Format("\t<string name=\"{0}\">{1}</string>\n", System.Security.SecurityElement.Escape(key), System.Security.SecurityElement.Escape(translation[key])));
 			}
 			writeToMS(ms, "</resources>\n");
 

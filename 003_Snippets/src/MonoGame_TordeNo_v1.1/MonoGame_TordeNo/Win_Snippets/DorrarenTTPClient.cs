@@ -37,24 +37,29 @@ namespace Snippets {
                 request.Headers.Add(k, headers[k]);
             }
 
-            var response = await httpClient.GetAsync(new Uri(url));      
-            if (response.IsSuccessStatusCode) {
-                var buffer = await response.Content.BufferAllAsync();
-                ulong bufferLength = buffer;
-                var bufferStream = await response.Content.ReadAsInputStreamAsync();
-                Stream inputStream = bufferStream.AsStreamForRead();
-                byte[] arr = new byte[bufferLength];
-                int offset = 0;
-                while (offset < arr.Length) {
-                    int read = inputStream.Read(arr, offset, arr.Length - offset);
-                    if (read <= 0)
-                        break;
-                    offset += read;
+            try {
+                var response = await httpClient.SendRequestAsync(request);
+                if (response.IsSuccessStatusCode) {
+                    var buffer = await response.Content.BufferAllAsync();
+                    ulong bufferLength = buffer;
+                    var bufferStream = await response.Content.ReadAsInputStreamAsync();
+                    Stream inputStream = bufferStream.AsStreamForRead();
+                    byte[] arr = new byte[bufferLength];
+                    int offset = 0;
+                    while (offset < arr.Length) {
+                        int read = inputStream.Read(arr, offset, arr.Length - offset);
+                        if (read <= 0)
+                            break;
+                        offset += read;
+                    }
+                    callbackFunc(arr, null);
                 }
-                callbackFunc(arr, null);
+                else {
+                    callbackFunc(null, null);
+                }
             }
-            else {
-                callbackFunc(null, null);
+            catch (Exception e) {
+                callbackFunc(null, e);
             }
         }
     }

@@ -152,7 +152,7 @@ namespace Snippets
 			int yCurrentPos = (int)(controlYStart + controlYPos);
             
 			spriteBatch.Begin(0, BlendState.NonPremultiplied, SamplerState.PointClamp, DepthStencilState.Default,
-            RasterizerState.CullNone, null);
+            g.game.scissorState, null);
 			TordeNo.g.GraphicsDevice.ScissorRectangle = new Rectangle(0,controlYStart, 480, 800 - controlYStart);
 			for (int i = 0; i < itemList.Count(); i++)
 			{

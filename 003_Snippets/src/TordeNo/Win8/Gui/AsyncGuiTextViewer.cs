@@ -81,7 +81,7 @@ namespace Snippets
 				spriteBatch.End();
 			}
 			spriteBatch.Begin(0, BlendState.NonPremultiplied, SamplerState.PointClamp, DepthStencilState.Default,
-            RasterizerState.CullNone, null);
+            g.game.scissorState, null);
             TordeNo.g.GraphicsDevice.ScissorRectangle = new Rectangle(0, controlYStart, TordeNo.g.screenWidth, TordeNo.g.screenHeight - controlYStart);
 			
 			for (int i = 0; i < textLines.Count(); i++)
