@@ -78,7 +78,6 @@ namespace TelvoVan.Universal.Win.WinRT.Core
 
         private Uri GetAdRequestUri(string appKey)
         {
-            Uri result;
             var uriBuilder = new UriBuilder("http", this.Host);
             uriBuilder.Path = "GetAd";
             var args = new QueryStringBuilder();
@@ -127,13 +126,11 @@ namespace TelvoVan.Universal.Win.WinRT.Core
             args.AddArgument("processorArchitecture", InstallationInfo.ProcessorArchicture.ToString());
 
             uriBuilder.Query = args.ToString();
-            result = uriBuilder.Uri;
-            return result;
+            return uriBuilder.Uri;
         }
 
         private Uri GetLogAdImpressionUri(AdInfo2 ad)
         {
-            Uri result;
             var uriBuilder = new UriBuilder("http", this.Host);
             uriBuilder.Path = "LogAdImpression";
             var args = new QueryStringBuilder();
@@ -186,13 +183,11 @@ namespace TelvoVan.Universal.Win.WinRT.Core
             }
 
             uriBuilder.Query = args.ToString();
-            result = uriBuilder.Uri;
-            return result;
+            return uriBuilder.Uri;
         }
 
         private Uri GetLogInstallationUri()
         {
-            Uri result;
             var uriBuilder = new UriBuilder("http", this.Host);
             uriBuilder.Path = "LogInstallation";
             var args = new QueryStringBuilder();
@@ -238,13 +233,11 @@ namespace TelvoVan.Universal.Win.WinRT.Core
             }
 
             uriBuilder.Query = args.ToString();
-            result = uriBuilder.Uri;
-            return result;
+            return uriBuilder.Uri;
         }
 
         public Uri GetClickLogRequestUri(int adId, string viewMode, string clickedAdType)
         {
-            Uri result;
             var uriBuilder = new UriBuilder("http", this.Host);
             uriBuilder.Path = "LogAdClick";
             var args = new QueryStringBuilder();
@@ -292,8 +285,7 @@ namespace TelvoVan.Universal.Win.WinRT.Core
             }
 
             uriBuilder.Query = args.ToString();
-            result = uriBuilder.Uri;
-            return result;
+            return uriBuilder.Uri;
         }
 
         /// <summary>
@@ -306,8 +298,7 @@ namespace TelvoVan.Universal.Win.WinRT.Core
             try
             {
                 var response = await httpClient.GetStringAsync(GetLogInstallationUri());
-                var result = response;
-                if (result == "OK")
+                if (response == "OK")
                 {
                     this.OnInstallationLogCompleted();
                 }
@@ -464,8 +455,7 @@ namespace TelvoVan.Universal.Win.WinRT.Core
             try
             {
                 var response = await httpClient.GetStringAsync(this.GetLogAdImpressionUri(ad));
-                var result = response;
-                if (result == "OK")
+                if (response == "OK")
                 {
                     this.OnLogAdImpressionCompleted();
                 }
@@ -499,9 +489,8 @@ namespace TelvoVan.Universal.Win.WinRT.Core
                     try
                     {
                         var response = await httpClient.GetStringAsync(this.GetClickLogRequestUri(adId, viewMode, adType));
-                        var result = response;
 
-                        if (result == "OK")
+                        if (response == "OK")
                         {
                             this.OnClickLogCompleted();
                         }

@@ -20,17 +20,12 @@ namespace TelvoVan.Universal.Win.WinRT.Core
         {
             get
             {
-                string str = "";
-                string devPlatform = this.InstallationInfo.DevPlatform;
-                string str3 = devPlatform;
-                if (devPlatform != null)
+                string host = "";
+                if (this.InstallationInfo.DevPlatform == "UWPXAML")
                 {
-                    if (str3 == "UWPXAML")
-                    {
-                        str = "su-x.adserver.example/ServeInt";
-                    }
+                    host = "su-x.adserver.example/ServeInt";
                 }
-                return str;
+                return host;
             }
         }
 
@@ -148,8 +143,7 @@ namespace TelvoVan.Universal.Win.WinRT.Core
                 requestUri.Path = "/GetAd";
                 HttpResponseMessage response = await httpClient.PostAsync(requestUri.Uri, encodedContent);
                 DataContractJsonSerializer jsonSerializer = new DataContractJsonSerializer(typeof(InterstitialAdInfo2));
-                InterstitialAdInfo2 ad = (InterstitialAdInfo2) jsonSerializer.ReadObject(await response.Content.ReadAsStreamAsync());
-                newAd = ad;
+                newAd = (InterstitialAdInfo2) jsonSerializer.ReadObject(await response.Content.ReadAsStreamAsync());
             }
             catch (Exception exception)
             {
@@ -227,26 +221,26 @@ namespace TelvoVan.Universal.Win.WinRT.Core
 
         private async Task<object> LoadAdImageTaskAsync(InterstitialAdInfo2 ad)
         {
-            object obj2;
+            object imageData;
             HttpClient httpClient = new HttpClient();
             try
             {
                 byte[] buffer = await httpClient.GetByteArrayAsync(ad.ImageURL);
                 if (buffer.Length > 0)
                 {
-                    obj2 = buffer;
+                    imageData = buffer;
                 }
                 else
                 {
-                    obj2 = null;
+                    imageData = null;
                 }
             }
             catch (Exception exception)
             {
                 this.OnAdLoadingError(exception);
-                obj2 = null;
+                imageData = null;
             }
-            return obj2;
+            return imageData;
         }
 
         public void LoadAdImage(InterstitialAdInfo2 ad)
@@ -304,36 +298,36 @@ namespace TelvoVan.Universal.Win.WinRT.Core
 
         public Uri GetClickLogRequestUri(string appKey, string adUnitId, string adId, string viewMode, bool isTest)
         {
-            UriBuilder builder = new UriBuilder("https", this.Host);
-            builder.Path = "LogClick";
-            QueryStringBuilder builder2 = new QueryStringBuilder();
-            builder2.AddArgument("appKey", appKey);
-            builder2.AddArgument("hostAppId", adUnitId);
-            builder2.AddArgument("installationId", this.InstallationInfo.InstallationId);
-            builder2.AddArgument("controlVersion", this.InstallationInfo.ControlVersion);
-            builder2.AddArgument("isTest", isTest.ToString());
-            builder2.AddArgument("deviceManufacturer", this.InstallationInfo.DeviceManufacturer);
-            builder2.AddArgument("deviceName", this.InstallationInfo.DeviceName);
-            builder2.AddArgument("deviceFirmwareVersion", this.InstallationInfo.DeviceFirmwareVersion);
-            builder2.AddArgument("deviceHardwareVersion", this.InstallationInfo.DeviceHardwareVersion);
-            builder2.AddArgument("osPlatform", this.InstallationInfo.OSPlatform);
-            builder2.AddArgument("osVersion", this.InstallationInfo.OSVersion);
-            builder2.AddArgument("devPlatform", this.InstallationInfo.DevPlatform);
-            builder2.AddArgument("viewMode", viewMode);
-            builder2.AddArgument("preferredLanguage", this.InstallationInfo.PreferredLanguage);
-            builder2.AddArgument("culture", this.InstallationInfo.Culture);
-            builder2.AddArgument("uiCulture", this.InstallationInfo.UICulture);
-            builder2.AddArgument("mobileOperator", this.InstallationInfo.MobileOperator);
-            builder2.AddArgument("connectionType", this.InstallationInfo.ConnectionType);
-            builder2.AddArgument("nocache", Environment.TickCount.ToString());
-            builder2.AddArgument("processorArchitecture", this.InstallationInfo.ProcessorArchicture.ToString());
-            builder2.AddArgument("m", HashGenerator.Generate(string.Format("{0}{1}", CurrentApp.AppId, this.InstallationInfo.InstallationId)));
+            UriBuilder uriBuilder = new UriBuilder("https", this.Host);
+            uriBuilder.Path = "LogClick";
+            QueryStringBuilder args = new QueryStringBuilder();
+            args.AddArgument("appKey", appKey);
+            args.AddArgument("hostAppId", adUnitId);
+            args.AddArgument("installationId", this.InstallationInfo.InstallationId);
+            args.AddArgument("controlVersion", this.InstallationInfo.ControlVersion);
+            args.AddArgument("isTest", isTest.ToString());
+            args.AddArgument("deviceManufacturer", this.InstallationInfo.DeviceManufacturer);
+            args.AddArgument("deviceName", this.InstallationInfo.DeviceName);
+            args.AddArgument("deviceFirmwareVersion", this.InstallationInfo.DeviceFirmwareVersion);
+            args.AddArgument("deviceHardwareVersion", this.InstallationInfo.DeviceHardwareVersion);
+            args.AddArgument("osPlatform", this.InstallationInfo.OSPlatform);
+            args.AddArgument("osVersion", this.InstallationInfo.OSVersion);
+            args.AddArgument("devPlatform", this.InstallationInfo.DevPlatform);
+            args.AddArgument("viewMode", viewMode);
+            args.AddArgument("preferredLanguage", this.InstallationInfo.PreferredLanguage);
+            args.AddArgument("culture", this.InstallationInfo.Culture);
+            args.AddArgument("uiCulture", this.InstallationInfo.UICulture);
+            args.AddArgument("mobileOperator", this.InstallationInfo.MobileOperator);
+            args.AddArgument("connectionType", this.InstallationInfo.ConnectionType);
+            args.AddArgument("nocache", Environment.TickCount.ToString());
+            args.AddArgument("processorArchitecture", this.InstallationInfo.ProcessorArchicture.ToString());
+            args.AddArgument("m", HashGenerator.Generate(string.Format("{0}{1}", CurrentApp.AppId, this.InstallationInfo.InstallationId)));
             if (!string.IsNullOrEmpty(AdvertisingManager.AdvertisingId))
             {
-                builder2.AddArgument("advertisingId", AdvertisingManager.AdvertisingId);
+                args.AddArgument("advertisingId", AdvertisingManager.AdvertisingId);
             }
-            builder.Query = builder2.ToString();
-            return builder.Uri;
+            uriBuilder.Query = args.ToString();
+            return uriBuilder.Uri;
         }
     }
 }

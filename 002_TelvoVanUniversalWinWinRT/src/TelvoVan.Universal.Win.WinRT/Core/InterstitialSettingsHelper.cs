@@ -39,7 +39,7 @@ namespace TelvoVan.Universal.Win.WinRT.Core
                     _SYSTEM_INFO sysInfo = new _SYSTEM_INFO();
                     GetNativeSystemInfo(ref sysInfo);
 
-                    installation.ProcessorArchicture = (ushort)sysInfo.wProcessorArchitecture;
+                    installation.ProcessorArchicture = sysInfo.wProcessorArchitecture;
                 }
                 catch
                 {
