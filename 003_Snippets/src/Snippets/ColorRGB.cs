@@ -1,8 +1,24 @@
 using System;
+using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 
 namespace Snippets
 {
+    [StructLayout(LayoutKind.Sequential)]
+    struct hsv_color
+    {
+        public double hue;
+        public double sat;
+        public double val;
+    }
+
+    struct rgb_color
+    {
+        public double r;
+        public double g;
+        public double b;
+    }
+
     public static class ColorRGB
     {
         private static double MIN3(double x, double y, double z)
