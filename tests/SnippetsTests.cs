@@ -111,7 +111,7 @@ namespace Tests
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var answered = new TaskCompletionSource<System.Exception>();
-            var client = new DorrarenTTPClient();
+            var client = new DorrarenHTTPClient();
             client.addHeader("X-Dorraren", "banner");
             client.GETAsync("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/ad", (data, e) => answered.TrySetResult(e));
             using (var connection = listener.AcceptTcpClient())

@@ -214,7 +214,7 @@ namespace Snippets
 												appID, userHash, advertRetrievedCount++, country, PlatformInfo.getOSVersion(), cpp.rand(), opType);
 			Uri adURL = new Uri(adURLString);
 			
-			DorrarenTTPClient client = new DorrarenTTPClient();
+			DorrarenHTTPClient client = new DorrarenHTTPClient();
 			client.GETAsync(adURL.AbsoluteUri, receiveURLData);
 		}
         private void receiveURLData(byte[] webData, Exception e)
@@ -261,7 +261,7 @@ namespace Snippets
                 OnAdServed(this, EventArgs.Empty);
                 return;
             }
-			DorrarenTTPClient imageClient = new DorrarenTTPClient();
+			DorrarenHTTPClient imageClient = new DorrarenHTTPClient();
 			imageClient.GETAsync(img, imageReceiveCallback2);
 			AdUrl = link;
 			currentAdvertID = id;

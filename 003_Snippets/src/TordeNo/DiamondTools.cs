@@ -303,7 +303,7 @@ namespace TordeNo
 			if (notEnoughDiamonds)
 			{
 				g.ingameFont.setScale(1.5f, 2f);
-				Button1.drawButton("back", "NOT ENOUGH DIAMONDS", g.spriteBatch, g.guiWidth / 2, 140, 450);
+				Button.drawButton("back", "NOT ENOUGH DIAMONDS", g.spriteBatch, g.guiWidth / 2, 140, 450);
 				g.ingameFont.setScale(2f, 2f);
 			}
 
@@ -361,9 +361,9 @@ namespace TordeNo
 			if (y == 220)
 			{
 				// no se ha encontrado ningún producto que comprar
-				Button1.drawButton("back", "PURCHASE NOT", g.spriteBatch, g.guiWidth / 2, 440, 480);
-				Button1.drawButton("back", "AVAILABLE", g.spriteBatch, g.guiWidth / 2, 490, 480);
-				Button1.drawButton("back", "PLEASE WAIT", g.spriteBatch, g.guiWidth / 2, 540, 480);
+				Button.drawButton("back", "PURCHASE NOT", g.spriteBatch, g.guiWidth / 2, 440, 480);
+				Button.drawButton("back", "AVAILABLE", g.spriteBatch, g.guiWidth / 2, 490, 480);
+				Button.drawButton("back", "PLEASE WAIT", g.spriteBatch, g.guiWidth / 2, 540, 480);
 			}
 
 

@@ -635,7 +635,7 @@ namespace TordeNo
 					MenuGenerator.RtDraw();
 					if (!visible)
 					{
-						Button1.drawButton("removeAds", "Remove Ads", g.spriteBatch, g.guiWidth / 2, 160, 0, false);
+						Button.drawButton("removeAds", "Remove Ads", g.spriteBatch, g.guiWidth / 2, 160, 0, false);
 					}
 				}
 				MenuManager.renderMenu();

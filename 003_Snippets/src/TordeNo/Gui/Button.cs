@@ -8,7 +8,7 @@ namespace TordeNo.Gui
     /// <summary>
     /// Botó + text.
     /// </summary>
-    class Button1
+    class Button
     {
         static Color customColor;
 

@@ -5,10 +5,10 @@ using System.IO;
 using Windows.Storage.Streams;
 
 namespace Snippets {
-    class DorrarenTTPClient {
+    class DorrarenHTTPClient {
         private Dictionary<string, string> headers;
 
-        public DorrarenTTPClient() {
+        public DorrarenHTTPClient() {
             headers = new Dictionary<string, string>();
         }
 

@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework.Input.Touch;
 
 namespace Snippets
 {
-    abstract class GMButtonyy : GMWidget
+    abstract class GMButton : GMWidget
     {
         public delegate void ButtonCallback(int x, int y);
         public event ButtonCallback OnTap;
