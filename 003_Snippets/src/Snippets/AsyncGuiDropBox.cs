@@ -76,9 +76,9 @@ namespace Snippets
 			{
 				if (gs.GestureType == GestureType.Flick) 
 				{
-					speedY+=(float) gs.Delta.Y*1;
+					speedY+=gs.Delta.Y*1;
 				}
-				if ((int)gs.GestureType==0x200) //scroll = 0x200
+				if (gs.GestureType==GestureType.VerticalDrag) //scroll
 				{
 					controlYPos += (int) gs.Delta.Y;
 				}

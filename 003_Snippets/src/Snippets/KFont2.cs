@@ -37,7 +37,7 @@ namespace Snippets
 
 		public int getFontHeight(Vector2 scale)
 		{
-			return (int)((float)fontHeight * scale.X * baseScale.X);
+			return (int)(fontHeight * scale.X * baseScale.X);
 		}
 
         public void setNonPrintableCharacterCallback(NonPrintableCharacterDelegate func)

@@ -253,7 +253,7 @@ namespace TordeNo
 
 		static private bool drawInApp(int x, int y, string name, int nDiamonds)
 		{
-			bool success = false;
+			bool drawHitAreas = false;
 			InAppInfo iai = g.inAppManager.getInAppByID(name);
 			if (iai == null)
 			{
@@ -266,7 +266,7 @@ namespace TordeNo
 
 			g.spriteBatch.Draw(g.menuButton, r2, Color.White);
 
-			InvisibleButton.place(name, r2.X, r2.Y, r2.Width, r2.Height, success);
+			InvisibleButton.place(name, r2.X, r2.Y, r2.Width, r2.Height, drawHitAreas);
 
 			g.spriteBatch.Draw(g.megapower, new Rectangle(60, y + 11, 80, 40), diamondRect, Color.White);
 			g.ingameFont.setDefaultColor(Color.Black);
@@ -452,7 +452,7 @@ namespace TordeNo
 
 		public static void renderSelectBoostMessage()
 		{
-			bool success = false;
+			bool drawHitAreas = false;
 
 			MenuGenerator.RtDraw();
 			RectangleDrawer.draw(g.spriteBatch, new Rectangle(0, 0, g.guiWidth, g.guiHeight), new Color(0,0,0,64), -1f);
@@ -475,7 +475,7 @@ namespace TordeNo
 
 			for (int i = 0; i < 3; i++)
 			{
-				InvisibleButton.place("option" + i, 25 + 119 * i, 440, 111, 280, success);
+				InvisibleButton.place("option" + i, 25 + 119 * i, 440, 111, 280, drawHitAreas);
 			}
 
 			Rectangle r2 = new Rectangle(379, 577, 92, 92);
@@ -485,11 +485,11 @@ namespace TordeNo
 				t = g.gfx.inapp.getMore2;
 			}
 			g.spriteBatch.Draw(t, r2, Color.White);
-			InvisibleButton.place("buy", r2, success);
+			InvisibleButton.place("buy", r2, drawHitAreas);
 
 			Rectangle r3 = new Rectangle(g.guiWidth / 2 - 70, 380, 140, 40);
 			g.spriteBatch.Draw(g.menuButton, r3, Color.White);
-			InvisibleButton.place("noBoost", r3.X, r3.Y, r3.Width, r3.Height, success);
+			InvisibleButton.place("noBoost", r3.X, r3.Y, r3.Width, r3.Height, drawHitAreas);
 
 			g.ingameFont.setDefaultColor(Color.Black);
 			g.ingameFont.print(g.spriteBatch, r3.X + r3.Width / 2, r3.Y + 14, "NO BOOST", PrintFlags.PR_CENTER_ALIGN);

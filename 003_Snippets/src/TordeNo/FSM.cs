@@ -219,7 +219,7 @@ namespace TordeNo
             Rectangle rec = new Rectangle(g.guiWidth/2-barWidth/2, g.guiHeight/2+40,barWidth,32);
 
             RectangleDrawer.draw(g.guiSpriteBatch, rec, Color.Red);
-            rec.Width = 340 * percentageLoaded / 7;            
+            rec.Width = barWidth * percentageLoaded / 7;            
             RectangleDrawer.draw(g.guiSpriteBatch, rec, Color.Green);
             g.guiSpriteBatch.End();
         }

@@ -384,22 +384,22 @@ namespace TordeNo
 					case "ip": g.cfg.lastIP = reader.readString(); break;
 					case "adList":
 						{
-							string str2 = reader.readString();
+							string advertString = reader.readString();
 
-							if (g.cfg.adCfg.setAdvertString(str2))
+							if (g.cfg.adCfg.setAdvertString(advertString))
 							{
 								if (g.dorrarenAdvertManager != null)
-									g.dorrarenAdvertManager.setAdvertConfiguration(str2, SetAdConf.Delayed);
+									g.dorrarenAdvertManager.setAdvertConfiguration(advertString, SetAdConf.Delayed);
 							}
 						} 
 						break;
 					case "intList":
 						{
-							string str2 = reader.readString();
-							if (g.cfg.intAdCfg.setAdvertString(str2))
+							string advertString = reader.readString();
+							if (g.cfg.intAdCfg.setAdvertString(advertString))
 							{
 								if (g.intAdManager != null)
-									g.intAdManager.setAdvertConfiguration(str2);
+									g.intAdManager.setAdvertConfiguration(advertString);
 							}
 						} 
 						break;
@@ -414,9 +414,9 @@ namespace TordeNo
 					case "logLevel": g.stats.logLevel = reader.readInteger(); break;
 					case "oai":
 						{
-							string oldValue = reader.readString();
+							string ownAdsString = reader.readString();
 
-							g.ownAds.setConfigurationString(oldValue);
+							g.ownAds.setConfigurationString(ownAdsString);
 							g.ownAds.reloadOwnAdInformation(0, g.cfg.country);
 						} 
 						break;

@@ -1,9 +1,8 @@
+using Microsoft.Xna.Framework;
+using Snippets;
+
 namespace TordeNo
 {
-	using Microsoft.Xna.Framework;
-	using Snippets;
-	using System.Runtime.CompilerServices;
-
 	internal class MenuAbout
 	{
 		public static void init()
@@ -12,14 +11,14 @@ namespace TordeNo
 
 		public static void render(TordeNoTime gameTime)
 		{
-			int num = g.renderYStart - 0x30;
-			MenuLeaderboards.transparentRectangle(0, 0x30 + num, 480, 400, new Color(0xff, 0xff, 0xff, 0xc0));
-			g.ingameFont.print(g.spriteBatch, 240, 160 + num, "Code: Tobias Wren", PrintFlags.FONT_BIG | PrintFlags.TEXT_MIDDLE);
-			g.ingameFont.print(g.spriteBatch, 240, 220 + num, "Art: Mira Holt", PrintFlags.FONT_BIG | PrintFlags.TEXT_MIDDLE);
-			g.ingameFont.print(g.spriteBatch, 240, 280 + num, "Menu art: gfxplace.com", PrintFlags.FONT_BIG | PrintFlags.TEXT_MIDDLE);
-			g.ingameFont.print(g.spriteBatch, 240, 340 + num, "Testing: Owen Pike", PrintFlags.FONT_BIG | PrintFlags.TEXT_MIDDLE);
-			g.ingameFont.print(g.spriteBatch, 240, 420 + num, "Contact:", PrintFlags.FONT_BIG | PrintFlags.TEXT_MIDDLE);
-			g.ingameFont.print(g.spriteBatch, 240, 460 + num, "support@gamestudio.example", PrintFlags.FONT_BIG | PrintFlags.TEXT_MIDDLE);
+			int yOffset = g.renderYStart - 48;
+			MenuLeaderboards.transparentRectangle(0, 48 + yOffset, 480, 400, new Color(255, 255, 255, 192));
+			g.ingameFont.print(g.spriteBatch, 240, 160 + yOffset, "Code: Tobias Wren", PrintFlags.FONT_BIG | PrintFlags.TEXT_MIDDLE);
+			g.ingameFont.print(g.spriteBatch, 240, 220 + yOffset, "Art: Mira Holt", PrintFlags.FONT_BIG | PrintFlags.TEXT_MIDDLE);
+			g.ingameFont.print(g.spriteBatch, 240, 280 + yOffset, "Menu art: gfxplace.com", PrintFlags.FONT_BIG | PrintFlags.TEXT_MIDDLE);
+			g.ingameFont.print(g.spriteBatch, 240, 340 + yOffset, "Testing: Owen Pike", PrintFlags.FONT_BIG | PrintFlags.TEXT_MIDDLE);
+			g.ingameFont.print(g.spriteBatch, 240, 420 + yOffset, "Contact:", PrintFlags.FONT_BIG | PrintFlags.TEXT_MIDDLE);
+			g.ingameFont.print(g.spriteBatch, 240, 460 + yOffset, "support@gamestudio.example", PrintFlags.FONT_BIG | PrintFlags.TEXT_MIDDLE);
 			MenuManager.renderMenu();
 		}
 
