@@ -121,7 +121,7 @@ namespace TordeNo
 
                 // marcadors
 
-                if (hitValue < 0)
+                if (noSound)
                 {
                     g.score += 20;
                 }

@@ -180,7 +180,7 @@ namespace TordeNo
 				if (str != null && str.Trim().Length > 0)
 				{
 					if (str.Length > 16)
-						str = str.Substring(0, 15);
+						str = str.Substring(0, 16);
 
 					g.playerName = str;
 					GameStorage.saveGameData();

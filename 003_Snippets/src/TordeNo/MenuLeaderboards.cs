@@ -205,6 +205,11 @@ namespace TordeNo
 					}
 
 					recordList.Add(id, entry);
+
+					if (firstRecordPos == -1)
+					{
+						firstRecordPos = id;
+					}
 				}
 			}
 		}

@@ -84,7 +84,7 @@ namespace TordeNo
                 if (renderPosY > lastPos.Bottom - g.guiHeight + 32) renderPosY = lastPos.Bottom - g.guiHeight + 32;
 
 
-                if (speedY < 0.01f) {
+                if (System.Math.Abs(speedY) < 0.01f) {
                     if (tap && tapPos.Y > 150 && tapPos.Y < g.guiHeight) {
                         for (i = 0; i < nLevels; i++) {
 

@@ -80,11 +80,11 @@ namespace TordeNo
 
                 if(renderPosY < 0) renderPosY = 0;
 
-                Rectangle lastPos = getItemRenderPosition(nLevels, true);
+                Rectangle lastPos = getItemRenderPosition(nLevels - 1, true);
                 if (renderPosY > lastPos.Bottom - g.guiHeight + 32) renderPosY = lastPos.Bottom - g.guiHeight + 32;
 
 
-                if (speedY < 0.01f) {
+                if (System.Math.Abs(speedY) < 0.01f) {
                     if (tap && tapPos.Y > 150 && tapPos.Y < g.guiHeight) {
                         for (i = 0; i < nLevels; i++) {
 

@@ -587,7 +587,7 @@ namespace TordeNo
             x = posX - width * 10 / 2;
 
             sprited = i * 3;
-            g.spriteManager.blitSprite(x + 10, posY, explosionAnimArray[sprited], 21f);
+            g.spriteManager.blitSprite(x, posY, explosionAnimArray[sprited], 21f);
             x += 10;
             for(i = 0; i < width - 2; i++)
             {

@@ -31,8 +31,7 @@ namespace TordeNo.CharmSettings
             popup = new Popup();
             //These are the functions that get called when the menu closes
 
-            if (entry.onClose != null)
-                popup.Closed += entry.onClose;
+            popup.Closed += onPopupClosed;
 
             Window.Current.Activated += OnWindowActivated;            
             popup.IsLightDismissEnabled = true;

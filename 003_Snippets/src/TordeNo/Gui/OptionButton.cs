@@ -38,7 +38,7 @@ namespace TordeNo.Gui
             font.setScale(1.8f);
             font.print(g.spriteBatch, x + width / 2 + 1, y + 30, text, PrintFlags.JustifyXCenter | PrintFlags.JustifyYCenter);
 
-            InvisibleButton.place(menuID, x, y, width - 8, rect.Height - 8, false);
+            InvisibleButton.place(menuID, x, y, width - 8, height - 8, false);
 
             return width;
         }
