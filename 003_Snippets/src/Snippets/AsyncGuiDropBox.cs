@@ -44,7 +44,7 @@ namespace Snippets
 		{
 			graphicsDevice = gd;
 			font = kfont;
-            textScale = new Vector2(1, 1);
+            textScale = new Vector2(_textScale, _textScale);
 			spriteBatch = new SpriteBatch(graphicsDevice);
 		}
 		public void setTitle(string _title)

@@ -277,7 +277,7 @@ namespace Snippets
             {
                 rawDataToBeLoaded = new MemoryStream(data);
                 OnAdServed(null, EventArgs.Empty);
-                FileIO.writeLocalFile(cacheFileName, rawDataToBeLoaded);
+                FileIO.writeLocalFile(cacheFileName, new MemoryStream(data));
             }
             catch (Exception ex)
             {

@@ -38,8 +38,7 @@ namespace Snippets
 		{
 			try
 			{
-				var stream = await OpenStreamReadAsync(folder, fn);
-
+				using (var stream = await OpenStreamReadAsync(folder, fn))
 				if (stream != null)
 				{
 					var data = new byte[stream.Length];

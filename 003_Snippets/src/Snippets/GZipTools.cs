@@ -17,6 +17,7 @@ namespace Snippets
             }
 
             ms.Seek(0, SeekOrigin.Begin);
+            Array.Clear(header, 0, 3);
             ms.Read(header, 0, 3);
             ms.Seek(0, SeekOrigin.Begin);
 
@@ -61,6 +62,10 @@ namespace Snippets
             }
             catch
             {
+                if (throwOnError)
+                {
+                     throw new Exception("Wrong compression");
+                }
                 return ms;
             }
         }
@@ -84,7 +89,7 @@ namespace Snippets
             {
                 ms.Seek(0, SeekOrigin.Begin);
 
-                using (GZipStream Decompressor = new GZipStream(ms, CompressionMode.Decompress))
+                using (GZipStream Decompressor = new GZipStream(ms, CompressionMode.Decompress, true))
                 {                    
                     Decompressor.CopyTo(msDec);
                 }

@@ -32,7 +32,7 @@ namespace Snippets
 
         public void replaceMenu(GenericMenu menu)
         {
-            if (currentMenu >= MaxStackedMenus)
+            if (currentMenu <= 0)
             {
                 return;
             }

@@ -194,6 +194,10 @@ namespace Snippets
         {
             int ix = 0;
             var ivarinf = getInAppPurchaseList();
+            if (ivarinf == null)
+            {
+                return 0;
+            }
             if (!start.EndsWith(".")) { start = start + "."; }
             foreach (var v in ivarinf)
             {

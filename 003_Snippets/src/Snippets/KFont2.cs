@@ -454,6 +454,10 @@ namespace Snippets
 					    continue;
 				    }
 			    }
+			    if (ch == '\r')
+			    {
+				    continue;
+			    }
 			    if (ch == ' ')
 			    {
                     if ((flags & PrintFlags.FixedFont) != 0)
@@ -479,7 +483,11 @@ namespace Snippets
 							    continue;
 						    }
 					    }
-					    width += fixedFontSize;
+					    idx = '?' - 32;
+				    }
+				    if (idx >= charList.Count())
+				    {
+					    width += interletterSpace;
 				    }
 				    else
 				    {

@@ -31,7 +31,7 @@ namespace Snippets
             }
             else
             {
-                batch.Draw(rectTex, rect, null, col);
+                batch.Draw(rectTex, rect, null, col, 0, Vector2.Zero, SpriteEffects.None, depth);
             }
         }
     }

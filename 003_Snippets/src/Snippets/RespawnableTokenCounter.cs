@@ -36,7 +36,7 @@ namespace Snippets
                 if (timespan.TotalMinutes >= minutesPerExtraToken)
                 {
                     reloadTime = reloadTime.Add(new TimeSpan(0, minutesPerExtraToken, 0));
-                    currentTokens += tokenIncreaseAmount;
+                    currentTokens = Math.Min(currentTokens + tokenIncreaseAmount, maxTokens);
                 }
                 else
                 {

@@ -326,7 +326,7 @@ namespace Snippets
         {
             byte[] bytes = Encoding.UTF8.GetBytes(str);
             int acc = 0;
-            for (int i = 0; i < str.Length; i++) {
+            for (int i = 0; i < bytes.Length; i++) {
                 int newChar = bytes[i];
                 acc += newChar << (i % 8);
             }

@@ -19,7 +19,7 @@ namespace Snippets
         // 0 <= fRand() < 1
         public static float fRand()
         {
-            return (float)random.NextDouble();
+            return random.NextSingle();
         }
 
         // min <= randBetween(min, max) < max
