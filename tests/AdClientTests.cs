@@ -90,7 +90,7 @@ namespace Tests
         public void ClickLogUriCarriesAdInstallationAndHash()
         {
             var client = Client();
-            var uri = client.GetClickLogRequestUri(17, "Landscape", "Text");
+            var uri = client.GetClickLogRequestUri(17, "Landscape", "Banner300x250", "Text");
             var query = HttpUtility.ParseQueryString(uri.Query);
             string id = client.InstallationInfo.InstallationId;
             string m = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Guid.Empty.ToString() + id))).ToLowerInvariant();

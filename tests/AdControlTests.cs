@@ -138,9 +138,9 @@ namespace Tests
 
             Setup.FreshAppData();
             TelvoVanTrackingSDK.StartTracking("app1");
-            Assert.Equal(TelvoVanTrackingState.DoneReporting, TelvoVanTrackingSDK.State);
             string tracked = InstallationId();
             Setup.WaitFor(() => Logged("LogInstallation", tracked) == 1);
+            Setup.WaitFor(() => TelvoVanTrackingSDK.State == TelvoVanTrackingState.DoneReporting);
             Setup.WaitFor(() => SettingsManager2.GetSettings("8.1.0.0", false).IsInstallationReported == true);
             Show(NewControl("250x250"));
             Assert.Equal(1, Logged("LogInstallation", tracked));

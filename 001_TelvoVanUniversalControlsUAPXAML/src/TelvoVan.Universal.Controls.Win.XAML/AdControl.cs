@@ -934,8 +934,9 @@ namespace TelvoVan.Universal.Controls.Win.XAML
                     this.RunTransitionAnimation();
                    
                 }
-                catch
+                catch (Exception ex)
                 {
+                    OnAdLoadingError(ex);
                 }
             }
          
@@ -1047,7 +1048,7 @@ namespace TelvoVan.Universal.Controls.Win.XAML
                     this.networkManager.LogAdImpression(this.currentAdInfo);
                 }
             }
-            else if (!this.IsUsable)
+            else
             {
                 OnAdLoadingError(new Exception("Ad control is hidden by other control or invisible"));
 
@@ -1055,6 +1056,7 @@ namespace TelvoVan.Universal.Controls.Win.XAML
                 if (this.IsTest)
                 {
                     this.loadingTimer.Stop();
+                    this.loggingTimer.Stop();
 
                     try
                     {
@@ -1108,7 +1110,7 @@ namespace TelvoVan.Universal.Controls.Win.XAML
                     }
                     else if (!String.IsNullOrEmpty(this.currentAdInfo.Url))
                     {
-                        this.actionManager.DisplayWebPage(this.networkManager.GetClickLogRequestUri(this.currentAdInfo.AdId, ApplicationView.GetForCurrentView().Orientation.ToString(), this.currentAdInfo.AdType));
+                        this.actionManager.DisplayWebPage(this.networkManager.GetClickLogRequestUri(this.currentAdInfo.AdId, ApplicationView.GetForCurrentView().Orientation.ToString(), this.AdSize.ToString(), this.currentAdInfo.AdType));
                     }
                 }
                 catch

@@ -12,7 +12,7 @@ namespace TelvoVan.Controls.Shared.XAML.Helpers
             using (var datawriter = new DataWriter(stream))
             {
                 datawriter.WriteBytes(data);
-                datawriter.StoreAsync().GetResults();
+                datawriter.StoreAsync().AsTask().Wait();
 
                 stream.Seek(0);
                 bitmapImage.SetSource(stream);

@@ -50,7 +50,10 @@ namespace TelvoVan.Universal.Controls.Win.XAML.Tracking
             {
                 networkManager.ReportInstallation();
             }
-            TelvoVanTrackingSDK.State = TelvoVanTrackingState.DoneReporting;
+            else
+            {
+                TelvoVanTrackingSDK.State = TelvoVanTrackingState.DoneReporting;
+            }
         }
 
         private static void networkManager_InstallationLogCompleted(object sender, object e)

@@ -31,15 +31,16 @@ namespace TelvoVan.Universal.Win.WinRT.Core
 
         public static bool IsAdAvailable(int refreshInterval, Models.AdBannerSize adSize)
         {
-            if (cachedAd == null) return false;
+            var ad = cachedAd;
+            if (ad == null) return false;
 
-            var availableOn = cachedAd.CachedOn.AddSeconds(refreshInterval - 1);
+            var availableOn = ad.CachedOn.AddSeconds(refreshInterval - 1);
             var now = DateTimeOffset.Now;
             if (now.CompareTo(availableOn) >= 0)
             {
                 return false;
             }
-            if (cachedAd.Size != adSize)
+            if (ad.Size != adSize)
             {
                 return false;
             }

@@ -236,7 +236,7 @@ namespace TelvoVan.Universal.Win.WinRT.Core
             return uriBuilder.Uri;
         }
 
-        public Uri GetClickLogRequestUri(int adId, string viewMode, string clickedAdType)
+        public Uri GetClickLogRequestUri(int adId, string viewMode, string adSize, string clickedAdType)
         {
             var uriBuilder = new UriBuilder("http", this.Host);
             uriBuilder.Path = "LogAdClick";
@@ -275,7 +275,7 @@ namespace TelvoVan.Universal.Win.WinRT.Core
                                     string.Format("{0}{1}",
                                                         CurrentApp.AppId,
                                                         InstallationInfo.InstallationId)));
-            args.AddArgument("adSize", this.AdSize);
+            args.AddArgument("adSize", adSize);
             args.AddArgument("adId", adId.ToString());
             args.AddArgument("deviceId", InstallationInfo.DeviceId);
 
@@ -323,14 +323,21 @@ namespace TelvoVan.Universal.Win.WinRT.Core
         public async void LoadNewAdsFromString(string adSize)
         {
             this.AdSize = adSize;
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
-                var responseStream = await httpClient.GetStreamAsync(this.GetAdRequestUri(this.AppKey));
+                using var responseStream = await httpClient.GetStreamAsync(this.GetAdRequestUri(this.AppKey));
 
                 var serializer = new DataContractJsonSerializer(typeof(AdInfo2));
                 var adInfo = (AdInfo2)serializer.ReadObject(responseStream);
-                this.OnAdLoaded(adInfo);
+                if (adInfo.Status == "noAd")
+                {
+                    this.OnNoAd("No ad is currently available");
+                }
+                else
+                {
+                    this.OnAdLoaded(adInfo);
+                }
             }
             catch (Exception err)
             {
@@ -344,10 +351,10 @@ namespace TelvoVan.Universal.Win.WinRT.Core
         /// <returns>Nothing</returns>
         public async void LoadNewAd()
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             try
             {
-                var responseStream = await httpClient.GetStreamAsync(this.GetAdRequestUri(this.AppKey));
+                using var responseStream = await httpClient.GetStreamAsync(this.GetAdRequestUri(this.AppKey));
 
                 var serializer = new DataContractJsonSerializer(typeof(AdInfo2));
                 var adInfo = (AdInfo2)serializer.ReadObject(responseStream);
@@ -488,7 +495,7 @@ namespace TelvoVan.Universal.Win.WinRT.Core
                 {
                     try
                     {
-                        var response = await httpClient.GetStringAsync(this.GetClickLogRequestUri(adId, viewMode, adType));
+                        var response = await httpClient.GetStringAsync(this.GetClickLogRequestUri(adId, viewMode, adSize, adType));
 
                         if (response == "OK")
                         {

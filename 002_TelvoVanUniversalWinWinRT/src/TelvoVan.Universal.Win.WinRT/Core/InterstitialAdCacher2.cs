@@ -56,9 +56,10 @@ namespace TelvoVan.Universal.Win.WinRT.Core
 
         public static bool IsAdAvailable()
         {
-            if (cachedAd != null)
+            var ad = cachedAd;
+            if (ad != null)
             {
-                var accurateFor = cachedAd.CachedOn.AddSeconds(120);
+                var accurateFor = ad.CachedOn.AddSeconds(120);
                 if (DateTimeOffset.Now.CompareTo(accurateFor) < 0)
                 {
                     return true;

@@ -102,7 +102,7 @@ namespace TelvoVan.Universal.Win.WinRT.Core
 
         private async Task ReportInstallationPost(FormUrlEncodedContent encodedContent)
         {
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             try
             {
                 UriBuilder requestUri = new UriBuilder("https", this.Host);
